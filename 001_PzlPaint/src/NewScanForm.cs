@@ -298,9 +298,9 @@ namespace PzlPaint
             {
                 pgb.Invoke(new ProgressHander(ProgressCallback), new Object[] { state, pos });
             }
-            else if (state == ProgressState.Step1)
+            else if (state == ProgressState.ResetProgress)
             {
-                // Step1 starts a run: pos is the total, and later calls must pass pos between 0
+                // ResetProgress starts a run: pos is the total, and later calls must pass pos between 0
                 // and that total or ProgressBar throws.
                 pgb.Value = 0;
                 pgb.Maximum = pos;

@@ -472,7 +472,7 @@ namespace PzlPaint
 					// 描画
 					Graphics g = Graphics.FromImage(bmps[t,u]);
 					g.PageUnit = GraphicsUnit.Pixel;
-					if (pg.NumberType == NumberType.Normal ||
+					if (pg.NumberType == NumberType.Full ||
 						pg.NumberType == NumberType.Shogi || pg.NumberType == NumberType.Chess) {
 						// For these types the number font depends on the Graphics, so it is
 						// rebuilt for every tile.
@@ -742,7 +742,7 @@ namespace PzlPaint
 				pg.NumberType == NumberType.Kakkuro || pg.NumberType == NumberType.Kenken)
 			{
 				nfont = new Font(Program.BasicFontName,gridsz_px / 3.0f,GraphicsUnit.Pixel);
-			}else if (pg.NumberType == NumberType.Normal || pg.NumberType == NumberType.Shogi ||
+			}else if (pg.NumberType == NumberType.Full || pg.NumberType == NumberType.Shogi ||
 					  pg.NumberType == NumberType.Chess) {
 				nfont = GridTool.CreateSquareNumberFont(g,gridsz_px,gridsz_px,pg.MaxPlace);
 			}

@@ -493,10 +493,10 @@ namespace PzlPaint
             Padding m = pg.Margin;
             pt.Offset(-m.Left, -pg.Margin.Top);
 
-            // A null character or a white pencil means nothing is drawn for the character, but the
+            // A null character or a transparent pencil (the eraser) means nothing is drawn for the character, but the
             // edge marks below are still drawn.
             if (sgd.c != '\0' &&
-                sgd.charcolor != PencilColor.White &&
+                sgd.charcolor != PencilColor.Transparent &&
                 gpd.IsOnGrid(pt))
             {
                 GridTool.DrawPuzzleChar(g, font, GridTool.FromPencilColor(sgd.charcolor),
@@ -504,9 +504,9 @@ namespace PzlPaint
             }
 
             RectangleF rect = gpd.GetSquareRect(pt);
-            // A white edge colour means "no mark". Edge width is 1/15 of a cell, so the marks
+            // A transparent edge colour means "no mark". Edge width is 1/15 of a cell, so the marks
             // scale with zoom.
-            if (sgd.leftlinecolor != PencilColor.White)
+            if (sgd.leftlinecolor != PencilColor.Transparent)
             {
                 // 左辺
                 using (Pen pen = new Pen(GridTool.FromPencilColor(sgd.leftlinecolor), gpd.gsw / 15f))
@@ -515,7 +515,7 @@ namespace PzlPaint
                     g.DrawLine(pen, rect.Left, rect.Top, rect.Left, rect.Bottom);
                 }
             }
-            if (sgd.toplinecolor != PencilColor.White)
+            if (sgd.toplinecolor != PencilColor.Transparent)
             {
                 // 上辺
                 using (Pen pen = new Pen(
@@ -527,7 +527,7 @@ namespace PzlPaint
             }
             // The cross parts run from the cell centre to one side, for line puzzles that join
             // through cell centres.
-            if (sgd.ctoplinecolor != PencilColor.White)
+            if (sgd.ctoplinecolor != PencilColor.Transparent)
             {
                 // 上辺（クロス）
                 using (Pen pen = new Pen(
@@ -538,7 +538,7 @@ namespace PzlPaint
                     g.DrawLine(pen, ox, rect.Top, ox, rect.Top + rect.Height / 2f);
                 }
             }
-            if (sgd.cbottomlinecolor != PencilColor.White)
+            if (sgd.cbottomlinecolor != PencilColor.Transparent)
             {
                 // 下辺（クロス）
                 using (Pen pen = new Pen(
@@ -549,7 +549,7 @@ namespace PzlPaint
                     g.DrawLine(pen, ox, rect.Top + rect.Height / 2f, ox, rect.Bottom);
                 }
             }
-            if (sgd.cleftlinecolor != PencilColor.White)
+            if (sgd.cleftlinecolor != PencilColor.Transparent)
             {
                 // 左辺（クロス）
                 using (Pen pen = new Pen(
@@ -560,7 +560,7 @@ namespace PzlPaint
                     g.DrawLine(pen, rect.Left, oy, rect.Left + rect.Width / 2f, oy);
                 }
             }
-            if (sgd.crightlinecolor != PencilColor.White)
+            if (sgd.crightlinecolor != PencilColor.Transparent)
             {
                 // 右辺（クロス）
                 using (Pen pen = new Pen(
@@ -682,7 +682,7 @@ namespace PzlPaint
             Font nfont = null;
 
             // マウス位置ナビ描画
-            if (mf.CursorType != CursorType.None && mf.ShowNavi &&
+            if (mf.CursorType != CursorType.Pan && mf.ShowNavi &&
                 gepos.X != int.MinValue && gepos.Y != int.MinValue)
             {
                 using (SolidBrush sb = new SolidBrush(Color.FromArgb(48, SystemColors.Highlight)))
@@ -750,9 +750,9 @@ namespace PzlPaint
             // 仮入力描画
             if (gspos.X != int.MinValue && gepos.X != int.MinValue || txtchar.Visible)
             {
-                // White selects the eraser in every mode except Line, where white is drawn as a
-                // white line.
-                if (mf.SelectColor == PencilColor.White && mf.CursorType != CursorType.Line)
+                // Transparent selects the eraser in every mode except Line, where it is drawn as a
+                // transparent line.
+                if (mf.SelectColor == PencilColor.Transparent && mf.CursorType != CursorType.Line)
                 {
                     Point pt1 = new Point(Math.Min(gspos.X, gepos.X), Math.Min(gspos.Y, gepos.Y));
                     Point pt2 = new Point(Math.Max(gspos.X, gepos.X), Math.Max(gspos.Y, gepos.Y));
@@ -892,7 +892,7 @@ namespace PzlPaint
                     if (gpd.IsOnMainGrid(gspos) || gpd.IsOnMainGrid(gepos))
                     {
                         Color col;
-                        if (mf.SelectColor == PencilColor.White)
+                        if (mf.SelectColor == PencilColor.Transparent)
                             col = Color.White;
                         else
                             col = GridTool.FromPencilColor(mf.SelectColor);
@@ -1168,9 +1168,9 @@ namespace PzlPaint
             gpos.Y -= pg.Margin.Top;
             RectangleF rt = gpd.GetSquareRect(gpos);
 
-            // A white number is an erase. Only the preview draws anything: a white wash over the
+            // A transparent number is an erase. Only the preview draws anything: a white wash over the
             // cell.
-            if (num.color == PencilColor.White)
+            if (num.color == PencilColor.Transparent)
             {
                 if (temp)
                 {
@@ -1442,7 +1442,7 @@ namespace PzlPaint
             base.OnMouseLeave(e);
             // Clears the hover preview when the pointer leaves. Dictionary and Text keep it,
             // because their dialogs take the pointer off the panel mid-action.
-            if (mf.CursorType != CursorType.None && mf.CursorType != CursorType.Dictionary && mf.CursorType != CursorType.Text)
+            if (mf.CursorType != CursorType.Pan && mf.CursorType != CursorType.Dictionary && mf.CursorType != CursorType.Text)
             {
                 gspos = gepos = new Point(int.MinValue, int.MinValue);
                 Invalidate();
@@ -1457,7 +1457,7 @@ namespace PzlPaint
                     Cursor = PuzzleCursor.Pan;
                     break;
                 case CursorType.Pen:
-                    if (mf.SelectColor == PencilColor.White)
+                    if (mf.SelectColor == PencilColor.Transparent)
                         Cursor = PuzzleCursor.PenErase;
                     else
                         Cursor = PuzzleCursor.Pen;
@@ -1466,7 +1466,7 @@ namespace PzlPaint
                     Cursor = PuzzleCursor.Keyboard;
                     break;
                 case CursorType.Number:
-                    if (mf.SelectColor == PencilColor.White)
+                    if (mf.SelectColor == PencilColor.Transparent)
                         Cursor = PuzzleCursor.NumErase;
                     else
                         Cursor = PuzzleCursor.Number;
@@ -1535,7 +1535,7 @@ namespace PzlPaint
                 gepos = gpd.MousePosToSquarePos(e.Location);
                 gspos = gepos;
                 mspos = mepos = e.Location;
-                if (mf.CursorType != CursorType.None)
+                if (mf.CursorType != CursorType.Pan)
                     Invalidate();
                 string status = string.Empty;
                 if (mf.CursorType == CursorType.Line)
@@ -1567,7 +1567,7 @@ namespace PzlPaint
             }
             else
             {
-                if (mf.CursorType == CursorType.None)
+                if (mf.CursorType == CursorType.Pan)
                 {
                     //画面移動
                     var pt = new Point(e.X - mpos.X, e.Y - mpos.Y);
@@ -1772,7 +1772,7 @@ namespace PzlPaint
                         {
                             // Eraser removes numbers from the whole dragged rectangle. Otherwise
                             // one number is set at the release cell.
-                            if (mf.SquareNumber.color == PencilColor.White)
+                            if (mf.SquareNumber.color == PencilColor.Transparent)
                             {
                                 // 消しゴム
                                 for (int y = Math.Min(gspos.Y, gepos.Y); y <= Math.Max(gspos.Y, gepos.Y); y++)
