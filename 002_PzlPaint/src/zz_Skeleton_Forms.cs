@@ -5,13 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace PzlPaint.SubForm
-{
-    public class ColorForm : PuzzleToolForm { public ColorForm(ToolStripMenuItem i) : base(i) { } public PencilColor SelectColor { get { return PencilColor.Black; } } }
-    public class ProgressForm : Form { public ProgressForm(BackgroundWorker w) { } public void SetProgress(int n) { } }
-    public class VerForm : Form { }
-    public class PreScanForm : Form { public bool DontShow { get { return false; } } }
-}
 namespace PzlPaint
 {
     public class KeyForm : Form { public string text; public static bool separate; }
