@@ -69,7 +69,7 @@ namespace PzlPaint
             return ret;
         }
 
-        public DbResult ExecCommand(string sqlcmd)
+        public DbResult ExecCommand(string sqlcmd, params object[] args)
         {
             DbResult result = null;
             try
@@ -78,6 +78,9 @@ namespace PzlPaint
                 // that fails, lockobj is exited and the exception rethrown.
                 DbCommand cmd = connection.CreateCommand();
                 cmd.CommandText = sqlcmd;
+                // Values go in as parameters @p0, @p1, ... in order.
+                for (int i = 0; i < args.Length; i++)
+                    cmd.Parameters.Add(new SQLiteParameter("@p" + i, args[i]));
                 result = new DbResult(cmd, lockobj);
             }
             catch (Exception)
