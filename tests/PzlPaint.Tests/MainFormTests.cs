@@ -1,0 +1,51 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace PzlPaint.Tests
+{
+    public class MainFormTests
+    {
+        [Fact]
+        public void NewBlankPencilStrokeAndSave()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "pencil.pzl");
+            File.Delete(path);
+            MainForm main = Program.Start();
+            try
+            {
+                Program.Call(main, "OnClickNewBlank", main, EventArgs.Empty);
+                Program.WaitIdle(main);
+                Program.Call(main, "OnCursorButtonClick", Program.Field<ToolStripButton>(main, "tbPen"), EventArgs.Empty);
+                main.SelectChar = 'ネ';
+
+                var pf = (PuzzleForm)main.ActiveMdiChild;
+                Control panel = pf.PuzzleGridPanel;
+                var from = new MouseEventArgs(MouseButtons.Left, 1, panel.Width / 2 - 40, panel.Height / 2, 0);
+                var to = new MouseEventArgs(MouseButtons.Left, 0, panel.Width / 2 + 40, panel.Height / 2, 0);
+                Program.Call(panel, "OnMouseDown", from);
+                Program.Call(panel, "OnMouseMove", to);
+                Program.Call(panel, "OnMouseUp", to);
+                Program.WaitIdle(main);
+
+                var stroke = (StampGridData)pf.HistoryListBox.Items[1];
+                Assert.Equal(stroke.spt.Y, stroke.ept.Y);
+                Assert.True(stroke.ept.X - stroke.spt.X >= 2);
+                Assert.Equal('ネ', pf.TempGridData[stroke.ept.X, stroke.ept.Y].c);
+                Assert.True(pf.IsDirty);
+
+                main.FilePath = path;
+                Program.Call(main, "OnClickSaveFile", main, EventArgs.Empty);
+                Assert.False(pf.IsDirty);
+                Assert.Equal("PzlPaint", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(path), 0, 8));
+            }
+            finally
+            {
+                main.Dispose();
+            }
+        }
+    }
+}
