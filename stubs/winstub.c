@@ -2,8 +2,11 @@
    through DllImport and which don't exist under Mono on Linux. PzlPaint.exe.config maps those
    names to libwinstub.so, built from this file by the build. Strings arrive as UTF-8.
    - GetOpenFileName/GetSaveFileName show nothing: they answer with the file named by the
-     environment variable PZLPAINT_OPEN_FILE, or cancel when it is unset.
-   - PathCompactPathEx shortens a path to cchMax characters with "..." in its middle.
+     environment variable PZLPAINT_OPEN_FILE, or cancel when it is unset. PZLPAINT_OPEN_TYPE,
+     when set, is the 1-based file type the user switches to (CDN_TYPECHANGE through the hook);
+     the marshalled lpstrFilter ends at its first NUL, so the types can't be read from it.
+   - PathCompactPathEx shortens a path to cchMax characters (UTF-8 bytes) with "..." in its
+     middle.
    - SendMessage and the window calls do nothing and return 0: there is no Win32 window. */
 #include <stdint.h>
 #include <stdlib.h>
