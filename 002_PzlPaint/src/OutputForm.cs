@@ -541,98 +541,107 @@ namespace PzlPaint
 				bmps[0,0].Save(d.savename,imgformat);
 			}else {
 				// 複数ページのとき
-				w.ReportProgress(0,PzlPaint.Properties.Resources.str_UniteImage);
-				// biSizeImage and every row offset below use this row length, so padding to the
-				// row boundary is already counted.
-				int linebytes = BitmapEx.GetRowBytes(allw,24);
-				// ビットマップヘッダ
-				BITMAPINFOHEADER bmi = new BITMAPINFOHEADER();
-				bmi.biBitCount = 24;
-				bmi.biClrImportant = 0;
-				bmi.biClrUsed = 0;
-				bmi.biCompression = 0;
-				bmi.biHeight = ( int )allh;
-				bmi.biWidth = ( int )allw;
-				bmi.biPlanes = 1;
-				bmi.biSizeImage = ( uint )( linebytes * allh );
-				// 96 dpi / 0.0254 m per inch ≈ 3779.5, rounded to 3780 pixels per metre.
-				bmi.biXPelsPerMeter = bmi.biYPelsPerMeter = 3780; // 3780 = 96dpi
-
-				bmi.biSize = 40;
-
-				BITMAPFILEHEADER bmf = new BITMAPFILEHEADER();
-				// 54 = 14-byte file header + 40-byte info header (biSize). This only holds if
-				// RawSerialize of the two structs yields exactly 14 and 40 bytes. 0x4d42 is "BM"
-				// stored little-endian.
-				bmf.bfOffBits = 54;
-				bmf.bfReserved1 = bmf.bfReserved2 = 0;
-				bmf.bfSize = 54 + bmi.biSizeImage;
-				bmf.bfType = 0x4d42;
-
-				//　メインの処理
-				int all_pg = unit_x * unit_y, now_pg = 0;
-				byte[] img_dat = new byte[( int )bmi.biSizeImage];
-
-				for (int y = 0; y < unit_y; y++)
-					for (int x = 0; x < unit_x; x++) {
-						if (e.Cancel) return;
-						w.ReportProgress(now_pg * 1000 / all_pg);
-						now_pg++;
-						Bitmap bmp = bmps[x,y];
-						System.Drawing.Imaging.BitmapData data = bmp.LockBits(
-							new Rectangle(0,0,bmp.Width,bmp.Height),
-							System.Drawing.Imaging.ImageLockMode.ReadOnly,
-							bmp.PixelFormat);
-						for (int cy = 0; cy < bmp.Height; cy++) {
-							// DIB rows are stored bottom-up, so row cy of tile row y lands at file
-							// row allh - (y*5000 + cy) - 1. For example, with allh = 12000, y = 1
-							// and cy = 0, it lands at row 6999. The column offset is 5000*x*3
-							// bytes because each 24-bit pixel is 3 bytes. Only Width*3 bytes are
-							// copied, so the tile's Stride padding never reaches img_dat.
-							Marshal.Copy(data.Scan0 + cy * data.Stride,img_dat,
-								( allh - ( y * 5000 + cy ) - 1 ) * linebytes + 5000 * x * 3,
-								data.Width * 3);
-						}
-						bmp.UnlockBits(data);
-					}
-				w.ReportProgress(0,PzlPaint.Properties.Resources.str_SaveImage);
-
-				System.IO.MemoryStream ms = new System.IO.MemoryStream();
-				// The file header must be written before the info header and the pixel data,
-				// because the stream is decoded as a BMP file.
-				byte[] tmp = RawSerialize(bmf);
-				ms.Write(tmp,0,tmp.Length);
-				tmp = RawSerialize(bmi);
-				ms.Write(tmp,0,tmp.Length);
-				ms.Write(img_dat,0,img_dat.Length);
-				ms.Position = 0;
-
-				System.Windows.Media.Imaging.BitmapEncoder bmpe;
-				if (imgformat == System.Drawing.Imaging.ImageFormat.Png)
-				{
-					bmpe = new System.Windows.Media.Imaging.PngBitmapEncoder();
-				}
-				else if (imgformat == System.Drawing.Imaging.ImageFormat.Jpeg)
-				{
-					bmpe = new System.Windows.Media.Imaging.JpegBitmapEncoder();
-				}
-				else
-				{
-					bmpe = new System.Windows.Media.Imaging.BmpBitmapEncoder();
-				}
-				// The joined picture is first built as an in-memory BMP whatever the chosen
-				// format. BitmapFrame.Create decodes it, and the WPF encoder then writes PNG, JPEG
-				// or BMP.
-				bmpe.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(
-					ms));
-
-				System.IO.FileStream fs = new System.IO.FileStream(
-					d.savename,System.IO.FileMode.Create);
-				bmpe.Save(fs);
-
-				fs.Close();
-				ms.Close();
+				UniteAndSaveImage(bmps,unit_x,unit_y,allw,allh,imgformat,e);
 			}
+		}
+		/// <summary>
+		/// Joins the tiles and writes the picture through WPF's encoders. This is a method of its own
+		/// because Mono has no PresentationCore and cannot compile a method that names its types.
+		/// </summary>
+		private void UniteAndSaveImage(Bitmap[,] bmps,int unit_x,int unit_y,int allw,int allh,
+			System.Drawing.Imaging.ImageFormat imgformat,DoWorkEventArgs e)
+		{
+			w.ReportProgress(0,PzlPaint.Properties.Resources.str_UniteImage);
+			// biSizeImage and every row offset below use this row length, so padding to the
+			// row boundary is already counted.
+			int linebytes = BitmapEx.GetRowBytes(allw,24);
+			// ビットマップヘッダ
+			BITMAPINFOHEADER bmi = new BITMAPINFOHEADER();
+			bmi.biBitCount = 24;
+			bmi.biClrImportant = 0;
+			bmi.biClrUsed = 0;
+			bmi.biCompression = 0;
+			bmi.biHeight = ( int )allh;
+			bmi.biWidth = ( int )allw;
+			bmi.biPlanes = 1;
+			bmi.biSizeImage = ( uint )( linebytes * allh );
+			// 96 dpi / 0.0254 m per inch ≈ 3779.5, rounded to 3780 pixels per metre.
+			bmi.biXPelsPerMeter = bmi.biYPelsPerMeter = 3780; // 3780 = 96dpi
+
+			bmi.biSize = 40;
+
+			BITMAPFILEHEADER bmf = new BITMAPFILEHEADER();
+			// 54 = 14-byte file header + 40-byte info header (biSize). This only holds if
+			// RawSerialize of the two structs yields exactly 14 and 40 bytes. 0x4d42 is "BM"
+			// stored little-endian.
+			bmf.bfOffBits = 54;
+			bmf.bfReserved1 = bmf.bfReserved2 = 0;
+			bmf.bfSize = 54 + bmi.biSizeImage;
+			bmf.bfType = 0x4d42;
+
+			//　メインの処理
+			int all_pg = unit_x * unit_y, now_pg = 0;
+			byte[] img_dat = new byte[( int )bmi.biSizeImage];
+
+			for (int y = 0; y < unit_y; y++)
+				for (int x = 0; x < unit_x; x++) {
+					if (e.Cancel) return;
+					w.ReportProgress(now_pg * 1000 / all_pg);
+					now_pg++;
+					Bitmap bmp = bmps[x,y];
+					System.Drawing.Imaging.BitmapData data = bmp.LockBits(
+						new Rectangle(0,0,bmp.Width,bmp.Height),
+						System.Drawing.Imaging.ImageLockMode.ReadOnly,
+						bmp.PixelFormat);
+					for (int cy = 0; cy < bmp.Height; cy++) {
+						// DIB rows are stored bottom-up, so row cy of tile row y lands at file
+						// row allh - (y*5000 + cy) - 1. For example, with allh = 12000, y = 1
+						// and cy = 0, it lands at row 6999. The column offset is 5000*x*3
+						// bytes because each 24-bit pixel is 3 bytes. Only Width*3 bytes are
+						// copied, so the tile's Stride padding never reaches img_dat.
+						Marshal.Copy(data.Scan0 + cy * data.Stride,img_dat,
+							( allh - ( y * 5000 + cy ) - 1 ) * linebytes + 5000 * x * 3,
+							data.Width * 3);
+					}
+					bmp.UnlockBits(data);
+				}
+			w.ReportProgress(0,PzlPaint.Properties.Resources.str_SaveImage);
+
+			System.IO.MemoryStream ms = new System.IO.MemoryStream();
+			// The file header must be written before the info header and the pixel data,
+			// because the stream is decoded as a BMP file.
+			byte[] tmp = RawSerialize(bmf);
+			ms.Write(tmp,0,tmp.Length);
+			tmp = RawSerialize(bmi);
+			ms.Write(tmp,0,tmp.Length);
+			ms.Write(img_dat,0,img_dat.Length);
+			ms.Position = 0;
+
+			System.Windows.Media.Imaging.BitmapEncoder bmpe;
+			if (imgformat == System.Drawing.Imaging.ImageFormat.Png)
+			{
+				bmpe = new System.Windows.Media.Imaging.PngBitmapEncoder();
+			}
+			else if (imgformat == System.Drawing.Imaging.ImageFormat.Jpeg)
+			{
+				bmpe = new System.Windows.Media.Imaging.JpegBitmapEncoder();
+			}
+			else
+			{
+				bmpe = new System.Windows.Media.Imaging.BmpBitmapEncoder();
+			}
+			// The joined picture is first built as an in-memory BMP whatever the chosen
+			// format. BitmapFrame.Create decodes it, and the WPF encoder then writes PNG, JPEG
+			// or BMP.
+			bmpe.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(
+				ms));
+
+			System.IO.FileStream fs = new System.IO.FileStream(
+				d.savename,System.IO.FileMode.Create);
+			bmpe.Save(fs);
+
+			fs.Close();
+			ms.Close();
 		}
 		private void OnClickPrintPreview(object sender, EventArgs e)
 		{
