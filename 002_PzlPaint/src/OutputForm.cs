@@ -646,7 +646,11 @@ namespace PzlPaint
 		private void OnClickPrintPreview(object sender, EventArgs e)
 		{
 			UpdateOutputData();
+			// Mono's preview leaves its own print controller on the document; the one before it is
+			// put back so that Print prints to the printer.
+			System.Drawing.Printing.PrintController pc = pdoc.PrintController;
 			preview.ShowDialog(this);
+			pdoc.PrintController = pc;
 		}
 
 		private void OnClickPage(object sender, EventArgs e)
@@ -688,11 +692,19 @@ namespace PzlPaint
 		}
 		private void OnPrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
 		{
-			Graphics g = e.Graphics;
-			g.PageUnit = GraphicsUnit.Pixel;
 			// 解像度
 			int dpi_x = e.PageSettings.PrinterResolution.X;
 			int dpi_y = e.PageSettings.PrinterResolution.Y;
+			// The page is drawn on a bitmap at the printer's resolution, and the bitmap on the page:
+			// Mono's printing Graphics places text in points whatever the page unit, and its preview
+			// page has 100 pixels per inch whatever the printer's resolution. The bitmap reaches the
+			// bottom-right corner of MarginBounds, the farthest point drawn to (Mono's PageBounds
+			// stays upright on a landscape page).
+			Bitmap page = new Bitmap(InchToPixel(e.MarginBounds.Right/100.0f,dpi_x),
+									 InchToPixel(e.MarginBounds.Bottom/100.0f,dpi_y));
+			Graphics g = Graphics.FromImage(page);
+			g.Clear(Color.White);
+			g.PageUnit = GraphicsUnit.Pixel;
 			// マージンを考慮した印刷可能領域
 			Rectangle rc_ = new Rectangle(InchToPixel(e.MarginBounds.Left/100.0f,dpi_x),
 										  InchToPixel(e.MarginBounds.Top/100.0f,dpi_y),
@@ -780,6 +792,9 @@ namespace PzlPaint
 					DrawGrid(g,x,y,r,font,nfont,thick);
 				}
 			}
+			g.Dispose();
+			e.Graphics.DrawImage(page,0,0,page.Width * 100.0f / dpi_x,page.Height * 100.0f / dpi_y);
+			page.Dispose();
 			// PrintPage runs once per page. Pages go left to right, then down, and page_x/page_y
 			// carry over between calls. OnBeginPrint resets them, so preview and print each start
 			// at the first page.
