@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,19 +13,28 @@ namespace PzlPaint.Tests
     {
         const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-        // Saves a 3 x 3 puzzle with a red 'A' and a blue left line in cell (1,1) at 40 px a cell
-        // through OutputForm's image output; leaveOut checks the colour button of red characters.
-        static Bitmap Output(bool leaveOut)
+        // OutputForm on a 3 x 3 puzzle with a red 'A' and a blue left line in cell (1,1), set to a
+        // fixed square size; leaveOut checks the colour button of red characters.
+        static OutputForm Dialog(bool print, decimal size, bool leaveOut)
         {
             var grids = new ShowGridData[3, 3];
             grids[1, 1] = new ShowGridData { c = 'A', charcolor = PencilColor.Red, leftlinecolor = PencilColor.Blue };
+            var f = new OutputForm(print, new PuzzleGrid(new Size(3, 3), new Padding(0)), grids);
+            T<RadioButton>(f, "rdoFixGrid").Checked = true;
+            T<NumericUpDown>(f, "numGridSz").Value = size;
+            T<CheckBox[,]>(f, "withoutcolor")[0, (int)PencilColor.Red - 1].Checked = leaveOut;
+            typeof(OutputForm).GetMethod("UpdateOutputData", Any).Invoke(f, null);
+            return f;
+        }
+
+        static TC T<TC>(object o, string name) => (TC)o.GetType().GetField(name, Any).GetValue(o);
+
+        // Saves the puzzle at 40 px a square through OutputForm's image output.
+        static Bitmap Output(bool leaveOut)
+        {
             string file = Path.Combine(Path.GetTempPath(), "pzlpaint-output-test.png");
-            using (var f = new OutputForm(false, new PuzzleGrid(new Size(3, 3), new Padding(0)), grids))
+            using (var f = Dialog(false, 40, leaveOut))
             {
-                T<RadioButton>(f, "rdoFixGrid").Checked = true;
-                T<NumericUpDown>(f, "numGridSz").Value = 40;
-                ((CheckBox[,])typeof(OutputForm).GetField("withoutcolor", Any).GetValue(f))[0, (int)PencilColor.Red - 1].Checked = leaveOut;
-                typeof(OutputForm).GetMethod("UpdateOutputData", Any).Invoke(f, null);
                 object d = typeof(OutputForm).GetField("d", Any).GetValue(null);
                 d.GetType().GetField("savename").SetValue(d, file);
                 typeof(OutputForm).GetField("w", Any).SetValue(f, new BackgroundWorker { WorkerReportsProgress = true });
@@ -33,8 +43,6 @@ namespace PzlPaint.Tests
             using (var b = new Bitmap(file))
                 return new Bitmap(b);
         }
-
-        static TC T<TC>(Form f, string name) => (TC)typeof(OutputForm).GetField(name, Any).GetValue(f);
 
         static int RedPixels(Bitmap b)
         {
@@ -63,6 +71,33 @@ namespace PzlPaint.Tests
             {
                 Assert.Equal(0, RedPixels(b));
                 Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(42, 60).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void APrintedPageHasTheCharacterInItsSquareOfOneUnit()
+        {
+            using (var f = Dialog(true, 1, false))
+            {
+                var doc = T<PrintDocument>(f, "pdoc");
+                var pc = new PreviewPrintController();
+                doc.PrintController = pc;
+                doc.Print();
+                // The red character's middle lies in square (1,1) of the grid at the 1 inch margin; the
+                // preview page has 100 pixels per inch.
+                var page = (Bitmap)pc.GetPreviewPageInfo()[0].Image;
+                float s = T<bool>(f, "inch") ? 100 : 100 / 2.54f;
+                int minx = int.MaxValue, maxx = 0, miny = int.MaxValue, maxy = 0;
+                for (int y = 0; y < page.Height; y++)
+                    for (int x = 0; x < page.Width; x++) {
+                        Color c = page.GetPixel(x, y);
+                        if (c.R > 200 && c.G < 100 && c.B < 100) {
+                            minx = System.Math.Min(minx, x); maxx = System.Math.Max(maxx, x);
+                            miny = System.Math.Min(miny, y); maxy = System.Math.Max(maxy, y);
+                        }
+                    }
+                Assert.InRange((minx + maxx) / 2f, 100 + s, 100 + 2 * s);
+                Assert.InRange((miny + maxy) / 2f, 100 + s, 100 + 2 * s);
             }
         }
     }
