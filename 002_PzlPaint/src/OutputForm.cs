@@ -541,103 +541,116 @@ namespace PzlPaint
 				bmps[0,0].Save(d.savename,imgformat);
 			}else {
 				// 複数ページのとき
-				w.ReportProgress(0,PzlPaint.Properties.Resources.str_UniteImage);
-				// biSizeImage and every row offset below use this row length, so padding to the
-				// row boundary is already counted.
-				int linebytes = BitmapEx.GetRowBytes(allw,24);
-				// ビットマップヘッダ
-				BITMAPINFOHEADER bmi = new BITMAPINFOHEADER();
-				bmi.biBitCount = 24;
-				bmi.biClrImportant = 0;
-				bmi.biClrUsed = 0;
-				bmi.biCompression = 0;
-				bmi.biHeight = ( int )allh;
-				bmi.biWidth = ( int )allw;
-				bmi.biPlanes = 1;
-				bmi.biSizeImage = ( uint )( linebytes * allh );
-				// 96 dpi / 0.0254 m per inch ≈ 3779.5, rounded to 3780 pixels per metre.
-				bmi.biXPelsPerMeter = bmi.biYPelsPerMeter = 3780; // 3780 = 96dpi
-
-				bmi.biSize = 40;
-
-				BITMAPFILEHEADER bmf = new BITMAPFILEHEADER();
-				// 54 = 14-byte file header + 40-byte info header (biSize). This only holds if
-				// RawSerialize of the two structs yields exactly 14 and 40 bytes. 0x4d42 is "BM"
-				// stored little-endian.
-				bmf.bfOffBits = 54;
-				bmf.bfReserved1 = bmf.bfReserved2 = 0;
-				bmf.bfSize = 54 + bmi.biSizeImage;
-				bmf.bfType = 0x4d42;
-
-				//　メインの処理
-				int all_pg = unit_x * unit_y, now_pg = 0;
-				byte[] img_dat = new byte[( int )bmi.biSizeImage];
-
-				for (int y = 0; y < unit_y; y++)
-					for (int x = 0; x < unit_x; x++) {
-						if (e.Cancel) return;
-						w.ReportProgress(now_pg * 1000 / all_pg);
-						now_pg++;
-						Bitmap bmp = bmps[x,y];
-						System.Drawing.Imaging.BitmapData data = bmp.LockBits(
-							new Rectangle(0,0,bmp.Width,bmp.Height),
-							System.Drawing.Imaging.ImageLockMode.ReadOnly,
-							bmp.PixelFormat);
-						for (int cy = 0; cy < bmp.Height; cy++) {
-							// DIB rows are stored bottom-up, so row cy of tile row y lands at file
-							// row allh - (y*5000 + cy) - 1. For example, with allh = 12000, y = 1
-							// and cy = 0, it lands at row 6999. The column offset is 5000*x*3
-							// bytes because each 24-bit pixel is 3 bytes. Only Width*3 bytes are
-							// copied, so the tile's Stride padding never reaches img_dat.
-							Marshal.Copy(data.Scan0 + cy * data.Stride,img_dat,
-								( allh - ( y * 5000 + cy ) - 1 ) * linebytes + 5000 * x * 3,
-								data.Width * 3);
-						}
-						bmp.UnlockBits(data);
-					}
-				w.ReportProgress(0,PzlPaint.Properties.Resources.str_SaveImage);
-
-				System.IO.MemoryStream ms = new System.IO.MemoryStream();
-				// The file header must be written before the info header and the pixel data,
-				// because the stream is decoded as a BMP file.
-				byte[] tmp = RawSerialize(bmf);
-				ms.Write(tmp,0,tmp.Length);
-				tmp = RawSerialize(bmi);
-				ms.Write(tmp,0,tmp.Length);
-				ms.Write(img_dat,0,img_dat.Length);
-				ms.Position = 0;
-
-				System.Windows.Media.Imaging.BitmapEncoder bmpe;
-				if (imgformat == System.Drawing.Imaging.ImageFormat.Png)
-				{
-					bmpe = new System.Windows.Media.Imaging.PngBitmapEncoder();
-				}
-				else if (imgformat == System.Drawing.Imaging.ImageFormat.Jpeg)
-				{
-					bmpe = new System.Windows.Media.Imaging.JpegBitmapEncoder();
-				}
-				else
-				{
-					bmpe = new System.Windows.Media.Imaging.BmpBitmapEncoder();
-				}
-				// The joined picture is first built as an in-memory BMP whatever the chosen
-				// format. BitmapFrame.Create decodes it, and the WPF encoder then writes PNG, JPEG
-				// or BMP.
-				bmpe.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(
-					ms));
-
-				System.IO.FileStream fs = new System.IO.FileStream(
-					d.savename,System.IO.FileMode.Create);
-				bmpe.Save(fs);
-
-				fs.Close();
-				ms.Close();
+				UniteAndSaveImage(bmps,unit_x,unit_y,allw,allh,imgformat,e);
 			}
+		}
+		/// <summary>
+		/// Joins the tiles and writes the picture through WPF's encoders. This is a method of its own
+		/// because Mono has no PresentationCore and cannot compile a method that names its types.
+		/// </summary>
+		private void UniteAndSaveImage(Bitmap[,] bmps,int unit_x,int unit_y,int allw,int allh,
+			System.Drawing.Imaging.ImageFormat imgformat,DoWorkEventArgs e)
+		{
+			w.ReportProgress(0,PzlPaint.Properties.Resources.str_UniteImage);
+			// biSizeImage and every row offset below use this row length, so padding to the
+			// row boundary is already counted.
+			int linebytes = BitmapEx.GetRowBytes(allw,24);
+			// ビットマップヘッダ
+			BITMAPINFOHEADER bmi = new BITMAPINFOHEADER();
+			bmi.biBitCount = 24;
+			bmi.biClrImportant = 0;
+			bmi.biClrUsed = 0;
+			bmi.biCompression = 0;
+			bmi.biHeight = ( int )allh;
+			bmi.biWidth = ( int )allw;
+			bmi.biPlanes = 1;
+			bmi.biSizeImage = ( uint )( linebytes * allh );
+			// 96 dpi / 0.0254 m per inch ≈ 3779.5, rounded to 3780 pixels per metre.
+			bmi.biXPelsPerMeter = bmi.biYPelsPerMeter = 3780; // 3780 = 96dpi
+
+			bmi.biSize = 40;
+
+			BITMAPFILEHEADER bmf = new BITMAPFILEHEADER();
+			// 54 = 14-byte file header + 40-byte info header (biSize). This only holds if
+			// RawSerialize of the two structs yields exactly 14 and 40 bytes. 0x4d42 is "BM"
+			// stored little-endian.
+			bmf.bfOffBits = 54;
+			bmf.bfReserved1 = bmf.bfReserved2 = 0;
+			bmf.bfSize = 54 + bmi.biSizeImage;
+			bmf.bfType = 0x4d42;
+
+			//　メインの処理
+			int all_pg = unit_x * unit_y, now_pg = 0;
+			byte[] img_dat = new byte[( int )bmi.biSizeImage];
+
+			for (int y = 0; y < unit_y; y++)
+				for (int x = 0; x < unit_x; x++) {
+					if (e.Cancel) return;
+					w.ReportProgress(now_pg * 1000 / all_pg);
+					now_pg++;
+					Bitmap bmp = bmps[x,y];
+					System.Drawing.Imaging.BitmapData data = bmp.LockBits(
+						new Rectangle(0,0,bmp.Width,bmp.Height),
+						System.Drawing.Imaging.ImageLockMode.ReadOnly,
+						bmp.PixelFormat);
+					for (int cy = 0; cy < bmp.Height; cy++) {
+						// DIB rows are stored bottom-up, so row cy of tile row y lands at file
+						// row allh - (y*5000 + cy) - 1. For example, with allh = 12000, y = 1
+						// and cy = 0, it lands at row 6999. The column offset is 5000*x*3
+						// bytes because each 24-bit pixel is 3 bytes. Only Width*3 bytes are
+						// copied, so the tile's Stride padding never reaches img_dat.
+						Marshal.Copy(data.Scan0 + cy * data.Stride,img_dat,
+							( allh - ( y * 5000 + cy ) - 1 ) * linebytes + 5000 * x * 3,
+							data.Width * 3);
+					}
+					bmp.UnlockBits(data);
+				}
+			w.ReportProgress(0,PzlPaint.Properties.Resources.str_SaveImage);
+
+			System.IO.MemoryStream ms = new System.IO.MemoryStream();
+			// The file header must be written before the info header and the pixel data,
+			// because the stream is decoded as a BMP file.
+			byte[] tmp = RawSerialize(bmf);
+			ms.Write(tmp,0,tmp.Length);
+			tmp = RawSerialize(bmi);
+			ms.Write(tmp,0,tmp.Length);
+			ms.Write(img_dat,0,img_dat.Length);
+			ms.Position = 0;
+
+			System.Windows.Media.Imaging.BitmapEncoder bmpe;
+			if (imgformat == System.Drawing.Imaging.ImageFormat.Png)
+			{
+				bmpe = new System.Windows.Media.Imaging.PngBitmapEncoder();
+			}
+			else if (imgformat == System.Drawing.Imaging.ImageFormat.Jpeg)
+			{
+				bmpe = new System.Windows.Media.Imaging.JpegBitmapEncoder();
+			}
+			else
+			{
+				bmpe = new System.Windows.Media.Imaging.BmpBitmapEncoder();
+			}
+			// The joined picture is first built as an in-memory BMP whatever the chosen
+			// format. BitmapFrame.Create decodes it, and the WPF encoder then writes PNG, JPEG
+			// or BMP.
+			bmpe.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(
+				ms));
+
+			System.IO.FileStream fs = new System.IO.FileStream(
+				d.savename,System.IO.FileMode.Create);
+			bmpe.Save(fs);
+
+			fs.Close();
+			ms.Close();
 		}
 		private void OnClickPrintPreview(object sender, EventArgs e)
 		{
 			UpdateOutputData();
+			// Mono's preview leaves its own print controller on the document; the one before it is
+			// put back so that Print prints to the printer.
+			System.Drawing.Printing.PrintController pc = pdoc.PrintController;
 			preview.ShowDialog(this);
+			pdoc.PrintController = pc;
 		}
 
 		private void OnClickPage(object sender, EventArgs e)
@@ -679,11 +692,19 @@ namespace PzlPaint
 		}
 		private void OnPrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
 		{
-			Graphics g = e.Graphics;
-			g.PageUnit = GraphicsUnit.Pixel;
 			// 解像度
 			int dpi_x = e.PageSettings.PrinterResolution.X;
 			int dpi_y = e.PageSettings.PrinterResolution.Y;
+			// The page is drawn on a bitmap at the printer's resolution, and the bitmap on the page:
+			// Mono's printing Graphics places text in points whatever the page unit, and its preview
+			// page has 100 pixels per inch whatever the printer's resolution. The bitmap reaches the
+			// bottom-right corner of MarginBounds, the farthest point drawn to (Mono's PageBounds
+			// stays upright on a landscape page).
+			Bitmap page = new Bitmap(InchToPixel(e.MarginBounds.Right/100.0f,dpi_x),
+									 InchToPixel(e.MarginBounds.Bottom/100.0f,dpi_y));
+			Graphics g = Graphics.FromImage(page);
+			g.Clear(Color.White);
+			g.PageUnit = GraphicsUnit.Pixel;
 			// マージンを考慮した印刷可能領域
 			Rectangle rc_ = new Rectangle(InchToPixel(e.MarginBounds.Left/100.0f,dpi_x),
 										  InchToPixel(e.MarginBounds.Top/100.0f,dpi_y),
@@ -771,6 +792,9 @@ namespace PzlPaint
 					DrawGrid(g,x,y,r,font,nfont,thick);
 				}
 			}
+			g.Dispose();
+			e.Graphics.DrawImage(page,0,0,page.Width * 100.0f / dpi_x,page.Height * 100.0f / dpi_y);
+			page.Dispose();
 			// PrintPage runs once per page. Pages go left to right, then down, and page_x/page_y
 			// carry over between calls. OnBeginPrint resets them, so preview and print each start
 			// at the first page.
