@@ -50,7 +50,7 @@ namespace PzlPaint
 			filedialog.OnFilterIndexChanged += new FileDialogEx.FilterIndexChangedHandler(delegate(int n) { index = n;});
 			filedialog.Filter = PzlPaint.Properties.Resources.CmmFilter + Common.Properties.Resources.AllFilter;
 
-			if (filedialog.ShowDialog() == DialogResult.Cancel) {
+			if (filedialog.ShowDialog(this) == DialogResult.Cancel) {
 				return;
 			}
 
@@ -111,7 +111,7 @@ namespace PzlPaint
 		public void SelectDictionary(IEnumerable<int> idlist) {
 			checklock = true;
 			this.SuspendLayout();
-			foreach(int n in lstDic.CheckedIndices) {
+			foreach(int n in new System.Collections.ArrayList(lstDic.CheckedIndices)) {
 				lstDic.SetItemChecked(n, false);
 			}
 			foreach(int dicid in idlist) {
