@@ -12,12 +12,6 @@ namespace PzlPaint
     {
         private const int WMSZ_TOP = 3, WMSZ_TOPLEFT = 4, WMSZ_TOPRIGHT = 5, WMSZ_BOTTOM = 6;
 
-        [StructLayout(LayoutKind.Sequential)]
-        private struct RECT
-        {
-            public int Left, Top, Right, Bottom;
-        }
-
         /// <summary>
         /// Sets the client size to the ratio, keeping its area, so a window dragged larger or
         /// smaller on any side stays larger or smaller.
@@ -42,15 +36,15 @@ namespace PzlPaint
             int edge = m.WParam.ToInt32();
             if (edge == WMSZ_TOP || edge == WMSZ_BOTTOM)
             {
-                r.Right = r.Left + (r.Bottom - r.Top - fh) * width / height + fw;
+                r.right = r.left + (r.bottom - r.top - fh) * width / height + fw;
             }
             else
             {
-                int h = (r.Right - r.Left - fw) * height / width + fh;
+                int h = (r.right - r.left - fw) * height / width + fh;
                 if (edge == WMSZ_TOPLEFT || edge == WMSZ_TOPRIGHT)
-                    r.Top = r.Bottom - h;
+                    r.top = r.bottom - h;
                 else
-                    r.Bottom = r.Top + h;
+                    r.bottom = r.top + h;
             }
             Marshal.StructureToPtr(r, m.LParam, false);
             m.Result = (IntPtr)1;
