@@ -170,7 +170,7 @@ namespace PzlPaint
         /// </summary>
         private byte GetAlphaBlend(int a, int v)
         {
-            v = (v * a + 255) / 255 - a;
+            v = v * a / 255 + 255 - a;
 
             // The value is clamped to 0..255 so the narrowing cast below cannot wrap.
             if (v > 255)
