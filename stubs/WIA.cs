@@ -21,7 +21,7 @@ namespace WIA
             string file = Environment.GetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE");
             if (File.Exists(file))
             {
-                DeviceInfos.Add(new DeviceInfo { File = file });
+                DeviceInfos.Add(new DeviceInfo { path = file });
             }
         }
     }
@@ -33,11 +33,11 @@ namespace WIA
     public class DeviceInfo
     {
         public WiaDeviceType Type = WiaDeviceType.ScannerDeviceType;
-        internal string File;
+        internal string path;
 
         public Device Connect()
         {
-            return new Device((Bitmap)Image.FromStream(new MemoryStream(System.IO.File.ReadAllBytes(File))));
+            return new Device((Bitmap)Image.FromStream(new MemoryStream(File.ReadAllBytes(path))));
         }
     }
 
