@@ -1,7 +1,7 @@
 // Stand-in for WIA (Windows Image Acquisition), the COM library NewScanForm scans through; there
 // is no scanner here. When the environment variable PZLPAINT_SCANNER_IMAGE names a picture file,
-// DeviceManager offers one scanner whose flatbed holds that picture at the picture's own
-// resolution; otherwise it offers none. ShowTransfer returns the area set on the item at the set
+// DeviceManager offers one scanner whose flatbed holds that picture as a page seen at 300 dpi;
+// otherwise it offers none. ShowTransfer returns the area set on the item at the set
 // resolution, in colour (24 bpp) or grey (8 bpp), as BMP data.
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,11 @@ namespace WIA
 {
     public class DeviceManager
     {
+        /// <summary>
+        /// The resolution at which the flatbed's pixels are the picture's pixels.
+        /// </summary>
+        internal const float PageDpi = 300;
+
         public DeviceInfos DeviceInfos = new DeviceInfos();
 
         public DeviceManager()
@@ -50,8 +55,8 @@ namespace WIA
         {
             // WIA_DPS_HORIZONTAL_BED_SIZE and WIA_DPS_VERTICAL_BED_SIZE, in thousandths of an inch.
             Properties = new List<Property> {
-                new Property(3074, (int)(page.Width * 1000 / page.HorizontalResolution), v => false),
-                new Property(3075, (int)(page.Height * 1000 / page.VerticalResolution), v => false) };
+                new Property(3074, (int)(page.Width * 1000 / DeviceManager.PageDpi), v => false),
+                new Property(3075, (int)(page.Height * 1000 / DeviceManager.PageDpi), v => false) };
             Items = new Items { item = new Item(page) };
         }
     }
@@ -136,7 +141,7 @@ namespace WIA
             {
                 res = Properties == null ? 100 : Get(6147 + axis);
             }
-            return axis == 0 ? (int)(page.Width * res / page.HorizontalResolution) : (int)(page.Height * res / page.VerticalResolution);
+            return (int)((axis == 0 ? page.Width : page.Height) * res / DeviceManager.PageDpi);
         }
 
         private bool Reset(int axis, int res)
@@ -163,8 +168,8 @@ namespace WIA
             {
                 g.Clear(Color.White);
                 g.DrawImage(page, new Rectangle(0, 0, w, h),
-                    Item.Get(6149) * page.HorizontalResolution / xres, Item.Get(6150) * page.VerticalResolution / yres,
-                    w * page.HorizontalResolution / xres, h * page.VerticalResolution / yres, GraphicsUnit.Pixel);
+                    Item.Get(6149) * DeviceManager.PageDpi / xres, Item.Get(6150) * DeviceManager.PageDpi / yres,
+                    w * DeviceManager.PageDpi / xres, h * DeviceManager.PageDpi / yres, GraphicsUnit.Pixel);
             }
 
             // BMP: file header, info header, for grey a 256-entry grey palette, then the rows bottom-up.

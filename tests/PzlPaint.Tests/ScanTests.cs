@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -13,10 +14,12 @@ namespace PzlPaint.Tests
     public class ScanTests
     {
         // A printed page: an nx x ny grid of cell-pixel cells turned by angle degrees, with the
-        // numbers given as (x, y, number) triples drawn at the top left of their cells.
-        static Bitmap Page(int nx, int ny, int cell, float angle, params int[] numbers)
+        // numbers given as (x, y, number) triples drawn at the top left of their cells. The string
+        // format is given because the program changes the shared default one.
+        static string Page(int nx, int ny, int cell, float angle, params int[] numbers)
         {
-            var bmp = new Bitmap(nx * cell + 200, ny * cell + 200);
+            string file = Path.GetTempFileName() + ".png";
+            using (var bmp = new Bitmap(nx * cell + 200, ny * cell + 200))
             using (var g = Graphics.FromImage(bmp))
             using (var pen = new Pen(Color.Black, 3))
             using (var font = new Font(FontFamily.GenericSansSerif, 32, GraphicsUnit.Pixel))
@@ -29,30 +32,29 @@ namespace PzlPaint.Tests
                 for (int i = 0; i <= ny; i++)
                     g.DrawLine(pen, 0, i * cell, nx * cell, i * cell);
                 for (int i = 0; i < numbers.Length; i += 3)
-                    g.DrawString(numbers[i + 2].ToString(), font, Brushes.Black, numbers[i] * cell + 4, numbers[i + 1] * cell + 3);
+                    g.DrawString(numbers[i + 2].ToString(), font, Brushes.Black, numbers[i] * cell + 4, numbers[i + 1] * cell + 3, new StringFormat());
+                bmp.Save(file);
             }
-            return bmp;
+            return file;
         }
 
-        static object Analyze(Bitmap page, GridAnalyzer ga, bool recnum)
+        // A failed job shows a message box; closing it lets the test fail instead of hang.
+        static Timer ClosingMessageBoxes()
         {
-            byte[] binbuf;
-            return ga.Analyze(BitmapEx.CreateImageBuffer(page, out binbuf), false, recnum, (s, p) => true, s => { });
+            var timer = new Timer { Interval = 5000 };
+            timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close(); };
+            timer.Start();
+            return timer;
         }
 
         [Fact]
         public void NewImageFormFindsTheGridOfASlightlyTurnedPage()
         {
-            string file = Path.GetTempFileName() + ".png";
-            Page(10, 8, 40, 2f).Save(file);
+            string file = Page(10, 8, 40, 2f);
             var form = new NewImageForm();
-            // A failed analysis shows a message box; closing it lets the test fail instead of hang.
-            var timer = new Timer { Interval = 5000 };
-            timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close(); };
-            timer.Start();
-            typeof(NewImageForm).GetField("txtFile", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, new TextBox { Text = file });
-            typeof(NewImageForm).GetMethod("OnClickOK", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-            timer.Dispose();
+            Program.Field<TextBox>(form, "txtFile").Text = file;
+            using (ClosingMessageBoxes())
+                Program.Call(form, "OnClickOK", form, EventArgs.Empty);
             File.Delete(file);
 
             Assert.Equal(DialogResult.OK, form.DialogResult);
@@ -63,17 +65,36 @@ namespace PzlPaint.Tests
         }
 
         [Fact]
-        public void NumbersAreReadFromTheirCells()
+        public void ScannerReadsTheGridAndTheNumbersInItsCells()
         {
-            var ga = new GridAnalyzer();
-            Assert.Equal(true, Analyze(Page(3, 2, 100, 0, 0, 0, 7, 2, 1, 25), ga, true));
-            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, ga.Numbers);
+            string file = Page(3, 2, 100, 0, 0, 0, 7, 2, 1, 25);
+            Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", file);
+            var form = new NewScanForm(new Size(10, 10));
+            Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", null);
+            using (ClosingMessageBoxes())
+                Program.Call(form, "OnClickPreview", form, EventArgs.Empty);
+            typeof(NewScanForm).GetField("recnum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
+            var e = new DoWorkEventArgs(null);
+            Program.Call(form, "OnRunWork", form, e);
+            File.Delete(file);
+
+            Assert.Equal(true, e.Result);
+            Assert.Equal(new Size(3, 2), form.SquareSize);
+            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, form.Numbers);
+        }
+
+        [Fact]
+        public void WithoutAPictureThereIsNoScanner()
+        {
+            Assert.False(new NewScanForm(new Size(10, 10)).IsFoundDevice);
         }
 
         [Fact]
         public void ABlankPageFailsTheAnalysis()
         {
-            Assert.Equal(PzlPaint.Common.Properties.Resources.str_FailAnalyze, Analyze(new Bitmap(200, 200), new GridAnalyzer(), false));
+            byte[] binbuf;
+            PixelInfo pi = BitmapEx.CreateImageBuffer(new Bitmap(200, 200), out binbuf);
+            Assert.Equal(PzlPaint.Common.Properties.Resources.str_FailAnalyze, new GridAnalyzer().Analyze(pi, false, false, (s, p) => true, s => { }));
         }
     }
 }
