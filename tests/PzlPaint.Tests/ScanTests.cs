@@ -1,0 +1,100 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PzlPaint;
+using PzlPaint.SubForm;
+using Xunit;
+
+namespace PzlPaint.Tests
+{
+    public class ScanTests
+    {
+        // A printed page: an nx x ny grid of cell-pixel cells turned by angle degrees, with the
+        // numbers given as (x, y, number) triples drawn at the top left of their cells. The string
+        // format is given because the program changes the shared default one.
+        static string Page(int nx, int ny, int cell, float angle, params int[] numbers)
+        {
+            string file = Path.GetTempFileName() + ".png";
+            using (var bmp = new Bitmap(nx * cell + 200, ny * cell + 200))
+            using (var g = Graphics.FromImage(bmp))
+            using (var pen = new Pen(Color.Black, 3))
+            using (var font = new Font(FontFamily.GenericSansSerif, 32, GraphicsUnit.Pixel))
+            {
+                g.Clear(Color.White);
+                g.TranslateTransform(100, 100);
+                g.RotateTransform(angle);
+                for (int i = 0; i <= nx; i++)
+                    g.DrawLine(pen, i * cell, 0, i * cell, ny * cell);
+                for (int i = 0; i <= ny; i++)
+                    g.DrawLine(pen, 0, i * cell, nx * cell, i * cell);
+                for (int i = 0; i < numbers.Length; i += 3)
+                    g.DrawString(numbers[i + 2].ToString(), font, Brushes.Black, numbers[i] * cell + 4, numbers[i + 1] * cell + 3, new StringFormat());
+                bmp.Save(file);
+            }
+            return file;
+        }
+
+        // A failed job shows a message box; closing it lets the test fail instead of hang.
+        static Timer ClosingMessageBoxes()
+        {
+            var timer = new Timer { Interval = 5000 };
+            timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close(); };
+            timer.Start();
+            return timer;
+        }
+
+        [Fact]
+        public void NewImageFormFindsTheGridOfASlightlyTurnedPage()
+        {
+            string file = Page(10, 8, 40, 2f);
+            var form = new NewImageForm();
+            Program.Field<TextBox>(form, "txtFile").Text = file;
+            using (ClosingMessageBoxes())
+                Program.Call(form, "OnClickOK", form, EventArgs.Empty);
+            File.Delete(file);
+
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+            Assert.Equal(new Size(10, 8), form.SquareSize);
+            Assert.InRange(form.GridSize.Width, 39.5f, 40.5f);
+            Assert.InRange(form.GridSize.Height, 39.5f, 40.5f);
+            Assert.InRange(form.ResImage.Width, 399, 406);
+        }
+
+        [Fact]
+        public void ScannerReadsTheGridAndTheNumbersInItsCells()
+        {
+            string file = Page(3, 2, 100, 0, 0, 0, 7, 2, 1, 25);
+            Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", file);
+            var form = new NewScanForm(new Size(10, 10));
+            Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", null);
+            using (ClosingMessageBoxes())
+                Program.Call(form, "OnClickPreview", form, EventArgs.Empty);
+            typeof(NewScanForm).GetField("recnum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
+            var e = new DoWorkEventArgs(null);
+            Program.Call(form, "OnRunWork", form, e);
+            File.Delete(file);
+
+            Assert.Equal(true, e.Result);
+            Assert.Equal(new Size(3, 2), form.SquareSize);
+            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, form.Numbers);
+        }
+
+        [Fact]
+        public void WithoutAPictureThereIsNoScanner()
+        {
+            Assert.False(new NewScanForm(new Size(10, 10)).IsFoundDevice);
+        }
+
+        [Fact]
+        public void ABlankPageFailsTheAnalysis()
+        {
+            byte[] binbuf;
+            PixelInfo pi = BitmapEx.CreateImageBuffer(new Bitmap(200, 200), out binbuf);
+            Assert.Equal(PzlPaint.Common.Properties.Resources.str_FailAnalyze, new GridAnalyzer().Analyze(pi, false, false, (s, p) => true, s => { }));
+        }
+    }
+}
