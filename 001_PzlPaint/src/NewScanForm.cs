@@ -241,7 +241,8 @@ namespace PzlPaint
             else
             {
                 // プレビュー用のビットマップを取得します
-                previmg = (Bitmap)System.Drawing.Image.FromStream(new System.IO.MemoryStream(img.FileData.BinaryData as byte[]));
+                // A copy: under Mono a picture box draws nothing of a bitmap decoded from BMP data.
+                previmg = new Bitmap(System.Drawing.Image.FromStream(new System.IO.MemoryStream(img.FileData.BinaryData as byte[])));
                 pctbox.SetScanImage(previmg);
             }
 
