@@ -952,21 +952,21 @@ namespace PzlPaint
                             j++;
                         }
 
-                        if ((pzls.version & 0xf) >= 0x01)
-                        {
-                            pzls.shownavi = br.ReadByte() == 1;
-                            pzls.showgrid = br.ReadByte() == 1;
-                            pzls.showguide = br.ReadByte() == 1;
-                            pzls.charsize = br.ReadByte();
-
-                            pzls.seldics = new int[br.ReadUInt16()];
-                            for (ushort k = 0; k < pzls.seldics.Length; k++)
-                                pzls.seldics[k] = br.ReadUInt16();
-
-                            pzls.numcromode = br.ReadByte() == 1;
-                        }
-
                         pzlfm.ClearDirty();
+                    }
+
+                    if ((pzls.version & 0xf) >= 0x01)
+                    {
+                        pzls.shownavi = br.ReadByte() == 1;
+                        pzls.showgrid = br.ReadByte() == 1;
+                        pzls.showguide = br.ReadByte() == 1;
+                        pzls.charsize = br.ReadByte();
+
+                        pzls.seldics = new int[br.ReadUInt16()];
+                        for (ushort k = 0; k < pzls.seldics.Length; k++)
+                            pzls.seldics[k] = br.ReadUInt16();
+
+                        pzls.numcromode = br.ReadByte() == 1;
                     }
                     bundocheck = false;
                 }
