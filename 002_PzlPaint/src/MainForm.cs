@@ -330,8 +330,6 @@ namespace PzlPaint
             base.OnClosing(e);
             if (CheckDirtyFile())
                 e.Cancel = true;
-            else
-                Application.Exit();
 
             // ウィンドウ状態保存
             string settingfile = this.SettingPath;
