@@ -58,7 +58,7 @@ namespace PzlPaint {
 			MainForm f = this.Parent as MainForm;
 
 			if (this.Visible) {
-				foreach (TabPage page in this.tabWindow.TabPages) if (page.Tag == f) {
+				foreach (TabPage page in this.tabWindow.TabPages) if (page.Tag == f.ActiveMdiChild) {
 					this.tabWindow.SelectedTab = page;
 					break;
 				}
