@@ -82,7 +82,7 @@ namespace PzlPaint {
 			page.ContextMenuStrip = this.menuTab;
 
 			// Closing the form removes its tab here, so Delete only has to close the form.
-			pzlform.FormClosed += delegate {
+			pzlform.Disposed += delegate {
 				tabWindow.TabPages.Remove(page);
 			};
 			
