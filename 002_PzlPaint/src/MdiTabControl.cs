@@ -125,7 +125,7 @@ namespace PzlPaint {
 			// Refresh.
 			main.RedrawWindow = false;
 			PuzzleForm pz = (PuzzleForm)this.tabWindow.SelectedTab.Tag;
-			pz.BringToFront();
+			pz.Activate();
 			main.RedrawWindow = true;
 			main.Refresh();
 		}
