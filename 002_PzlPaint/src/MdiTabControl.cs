@@ -58,7 +58,7 @@ namespace PzlPaint {
 			MainForm f = this.Parent as MainForm;
 
 			if (this.Visible) {
-				foreach (TabPage page in this.tabWindow.TabPages) if (page.Tag == f) {
+				foreach (TabPage page in this.tabWindow.TabPages) if (page.Tag == f.ActiveMdiChild) {
 					this.tabWindow.SelectedTab = page;
 					break;
 				}
@@ -82,7 +82,7 @@ namespace PzlPaint {
 			page.ContextMenuStrip = this.menuTab;
 
 			// Closing the form removes its tab here, so Delete only has to close the form.
-			pzlform.FormClosed += delegate {
+			pzlform.Disposed += delegate {
 				tabWindow.TabPages.Remove(page);
 			};
 			
@@ -125,7 +125,7 @@ namespace PzlPaint {
 			// Refresh.
 			main.RedrawWindow = false;
 			PuzzleForm pz = (PuzzleForm)this.tabWindow.SelectedTab.Tag;
-			pz.BringToFront();
+			pz.Activate();
 			main.RedrawWindow = true;
 			main.Refresh();
 		}
