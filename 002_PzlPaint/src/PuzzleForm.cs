@@ -187,9 +187,9 @@ namespace PzlPaint
 			if (gd is StampGridData)
 			{
 				StampGridData g = (StampGridData)gd;
-				int minY = Math.Max(g.spt.Y, -pg.Margin.Left);
+				int minY = Math.Max(g.spt.Y, -pg.Margin.Top);
 				int maxY = Math.Min(g.ept.Y, pg.Size.Height + pg.Margin.Bottom);
-				int minX = Math.Max(g.spt.X, -pg.Margin.Top);
+				int minX = Math.Max(g.spt.X, -pg.Margin.Left);
 				int maxX = Math.Min(g.ept.X, pg.Size.Width + pg.Margin.Right);
 				// The range is clamped to the grid with its margins, and IsOnGrid filters the
 				// rest. temp is indexed with the margins added.
