@@ -777,7 +777,7 @@ namespace PzlPaint
                         // transparency.
                         for (int y = pt1.Y; y <= pt2.Y; y++, rt.Y += rt.Height)
                         {
-                            if (y >= pg.Size.Height + pg.Margin.Right)
+                            if (y >= pg.Size.Height + pg.Margin.Bottom)
                                 break;
                             for (int x = pt1.X; x <= pt2.X; x++, rt.X += rt.Width)
                             {
