@@ -130,7 +130,7 @@ namespace PzlPaint
 
 		public void AppendHistory(int num, char c, PencilColor color, CharRotate rotate)
 		{
-			// Unless Shift is held, a character already filled by an item before historypos is
+			// Unless Shift is held, a character already filled by an item up to historypos is
 			// refused. The system beep plays, a note is added to the memo on its own line, and
 			// nothing is recorded.
 			if (mainform.ForbidFill && (ModifierKeys & Keys.Shift) == 0)
@@ -138,7 +138,7 @@ namespace PzlPaint
 				int i = 0;
 				foreach (object o in lstHistory.Items)
 				{
-					if (i++ >= historypos) break;
+					if (i++ > historypos) break;
 					FillCharGridData hist = o as FillCharGridData;
 					if (hist != null && hist.c == c)
 					{
