@@ -204,7 +204,7 @@ namespace PzlPaint
         /// </summary>
         public void SetNumber(int x,int y,SquareNumber num,bool shift = true)
         {
-            if (!IsOnGrid(x, y))
+            if (!IsOnGrid(shift ? x : x - margin.Left, shift ? y : y - margin.Top))
                 return;
 
             int tx = x;
