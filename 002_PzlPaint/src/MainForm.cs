@@ -2053,7 +2053,7 @@ namespace PzlPaint
                     }
                     else if (n != 0)
                     {
-                        pg.SetNumber(x, y, new SquareNumber(n, short.MinValue, SelectColor), true);
+                        pg.SetNumber(x, y, new SquareNumber(n, short.MinValue, SelectColor), false);
                         n = 0;
                     }
                 }
@@ -2074,7 +2074,7 @@ namespace PzlPaint
                         if (a == null)
                         {
                             a = new SquareNumber(short.MinValue, n, SelectColor);
-                            pg.SetNumber(x, y, a, true);
+                            pg.SetNumber(x, y, a, false);
                         }
                         else
                             a.b = n;

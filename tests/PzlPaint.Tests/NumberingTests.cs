@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using PzlPaint;
 using Xunit;
@@ -16,6 +18,27 @@ namespace PzlPaint.Tests
             var num = new SquareNumber(10, SquareNumber.NO_NUMBER);
             pg.SetNumber(2 + 4, 1 + 4, num, false);
             Assert.Same(num, pg.GetNumber(4, 4, true));
+        }
+
+        // Kakkuro numbering puts a run's sum in the cell above it (first number) and in the cell
+        // left of it (second number), also when the puzzle has a left and top margin.
+        [Fact]
+        public void KakkuroSumsGoAboveAndLeftOfTheRunBesideMargins()
+        {
+            using (var mf = new MainForm())
+            {
+                var pg = mf.PuzzleGrid;
+                pg.Margin = new Padding(1, 1, 0, 0);
+                var pf = (PuzzleForm)mf.MdiChildren[0];
+                pf.UpdatePuzzleData();
+                while (pf.IsBusy) Thread.Sleep(10);
+                pf.TempGridData[1 + 1, 1 + 1] = new ShowGridData { c = '３' };
+                pf.TempGridData[1 + 2, 1 + 1] = new ShowGridData { c = '４' };
+                typeof(MainForm).GetMethod("OnClickNumKakkuro", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mf, new object[] { null, null });
+                Assert.Equal(3, pg.GetNumber(1, 0, true).a);
+                Assert.Equal(4, pg.GetNumber(2, 0, true).a);
+                Assert.Equal(7, pg.GetNumber(0, 1, true).b);
+            }
         }
     }
 }
