@@ -130,7 +130,7 @@ namespace PzlPaint
 
 		public void AppendHistory(int num, char c, PencilColor color, CharRotate rotate)
 		{
-			// Unless Shift is held, a character already filled by an item before historypos is
+			// Unless Shift is held, a character already filled by an item up to historypos is
 			// refused. The system beep plays, a note is added to the memo on its own line, and
 			// nothing is recorded.
 			if (mainform.ForbidFill && (ModifierKeys & Keys.Shift) == 0)
@@ -138,7 +138,7 @@ namespace PzlPaint
 				int i = 0;
 				foreach (object o in lstHistory.Items)
 				{
-					if (i++ >= historypos) break;
+					if (i++ > historypos) break;
 					FillCharGridData hist = o as FillCharGridData;
 					if (hist != null && hist.c == c)
 					{
@@ -187,9 +187,9 @@ namespace PzlPaint
 			if (gd is StampGridData)
 			{
 				StampGridData g = (StampGridData)gd;
-				int minY = Math.Max(g.spt.Y, -pg.Margin.Left);
+				int minY = Math.Max(g.spt.Y, -pg.Margin.Top);
 				int maxY = Math.Min(g.ept.Y, pg.Size.Height + pg.Margin.Bottom);
-				int minX = Math.Max(g.spt.X, -pg.Margin.Top);
+				int minX = Math.Max(g.spt.X, -pg.Margin.Left);
 				int maxX = Math.Min(g.ept.X, pg.Size.Width + pg.Margin.Right);
 				// The range is clamped to the grid with its margins, and IsOnGrid filters the
 				// rest. temp is indexed with the margins added.
