@@ -1,8 +1,5 @@
 using System.Drawing;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
-using PzlPaint;
 using Xunit;
 
 namespace PzlPaint.Tests
@@ -25,19 +22,24 @@ namespace PzlPaint.Tests
         [Fact]
         public void KakkuroSumsGoAboveAndLeftOfTheRunBesideMargins()
         {
-            using (var mf = new MainForm())
+            MainForm main = Program.Start();
+            try
             {
-                var pg = mf.PuzzleGrid;
+                var pg = main.PuzzleGrid;
                 pg.Margin = new Padding(1, 1, 0, 0);
-                var pf = (PuzzleForm)mf.MdiChildren[0];
+                var pf = (PuzzleForm)main.ActiveMdiChild;
                 pf.UpdatePuzzleData();
-                while (pf.IsBusy) Thread.Sleep(10);
+                Program.WaitIdle(main);
                 pf.TempGridData[1 + 1, 1 + 1] = new ShowGridData { c = '３' };
                 pf.TempGridData[1 + 2, 1 + 1] = new ShowGridData { c = '４' };
-                typeof(MainForm).GetMethod("OnClickNumKakkuro", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mf, new object[] { null, null });
+                Program.Call(main, "OnClickNumKakkuro", null, null);
                 Assert.Equal(3, pg.GetNumber(1, 0, true).a);
                 Assert.Equal(4, pg.GetNumber(2, 0, true).a);
                 Assert.Equal(7, pg.GetNumber(0, 1, true).b);
+            }
+            finally
+            {
+                main.Dispose();
             }
         }
     }
