@@ -611,6 +611,9 @@ namespace PzlPaint
             {
                 // コレクションが変更されました。マルチスレッド関連の問題か？
             }
+            // Under Mono an opaque image drawn unscaled over the whole double buffer leaves it
+            // blank unless the graphics is flushed. On Windows this only flushes early.
+            g.Flush();
 
             // ガイド描画
             if (mf.ShowGuide)
