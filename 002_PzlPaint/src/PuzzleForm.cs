@@ -443,6 +443,7 @@ namespace PzlPaint
 			{
 				t.Stop();
 				t.Dispose();
+				if (gthread == null) return;
 				busytimer = new System.Windows.Forms.Timer();
 				busytimer.Interval = 200;
 				busytimer.Tick += delegate(object s2, EventArgs ev2)
