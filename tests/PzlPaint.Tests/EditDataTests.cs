@@ -9,7 +9,7 @@ namespace PzlPaint.Tests
     public class EditDataTests
     {
         [Fact]
-        public void SaveAndLoadBringBackEveryKindOfEntry()
+        public void SaveAndLoadBringBackEveryKindOfEntryInEveryWindow()
         {
             string path = Path.Combine(Path.GetTempPath(), "kinds.pzl");
             MainForm main = Program.Start();
@@ -22,13 +22,14 @@ namespace PzlPaint.Tests
                 pf.AppendHistory(new PointF(2.5f, 0.5f), new PointF(2.5f, 3.5f), PencilColor.Green);
                 pf.AppendHistory(7, 'X', PencilColor.Black, CharRotate.R0);
                 pf.Memo = "memo";
+                Program.Call(main, "OnClickAddWindow", main, EventArgs.Empty);
                 main.FilePath = path;
                 Program.Call(main, "OnClickSaveFile", main, EventArgs.Empty);
 
                 Assert.True(main.LoadFile(path));
                 Program.WaitIdle(main);
-                var loaded = (PuzzleForm)main.MdiChildren.Single();
-                Assert.Equal("memo", loaded.Memo);
+                Assert.Equal(2, main.MdiChildren.Length);
+                var loaded = main.MdiChildren.Cast<PuzzleForm>().Single(f => f.Memo == "memo");
                 var items = loaded.HistoryListBox.Items;
                 Assert.Equal(5, items.Count);
                 var stamp = (StampGridData)items[1];

@@ -13,14 +13,19 @@ namespace PzlPaint.Tests
     {
         public static MainForm Start()
         {
+            // Also closes any message box, so that a broken job fails its test instead of hanging.
             var ok = new Timer { Interval = 50 };
             ok.Tick += delegate
             {
-                var reg = Application.OpenForms.OfType<RegForm>().FirstOrDefault();
-                if (reg != null) { ok.Stop(); ((Button)reg.AcceptButton).PerformClick(); }
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (f is RegForm) ((Button)f.AcceptButton).PerformClick();
+                    else if (f.GetType().DeclaringType == typeof(MessageBox)) f.Close();
+                }
             };
             ok.Start();
             var main = new MainForm();
+            main.Disposed += delegate { ok.Dispose(); };
             main.Show();
             WaitIdle(main);
             return main;
