@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using PzlPaint;
 using Xunit;
@@ -20,7 +19,7 @@ namespace PzlPaint.Tests
             var cells = chars.Select((c, i) => new SquareDicData { c = c == '_' ? '\0' : c, n = groups.Length > 0 ? groups[i] : 0 }).ToArray();
             using (var f = new KeySearchForm(dic, numcro, false, new List<int> { id }, cells))
             {
-                var list = (ListBox)typeof(KeySearchForm).GetField("lstWord", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                var list = Program.Field<ListBox>(f, "lstWord");
                 dic.DeleteDictionary(id);
                 return list.Items.Cast<string>().OrderBy(s => s).ToArray();
             }

@@ -20,14 +20,12 @@ namespace PzlPaint.Tests
             var grids = new ShowGridData[3, 3];
             grids[1, 1] = new ShowGridData { c = 'A', charcolor = PencilColor.Red, leftlinecolor = PencilColor.Blue };
             var f = new OutputForm(print, new PuzzleGrid(new Size(3, 3), new Padding(0)), grids);
-            T<RadioButton>(f, "rdoFixGrid").Checked = true;
-            T<NumericUpDown>(f, "numGridSz").Value = size;
-            T<CheckBox[,]>(f, "withoutcolor")[0, (int)PencilColor.Red - 1].Checked = leaveOut;
-            typeof(OutputForm).GetMethod("UpdateOutputData", Any).Invoke(f, null);
+            Program.Field<RadioButton>(f, "rdoFixGrid").Checked = true;
+            Program.Field<NumericUpDown>(f, "numGridSz").Value = size;
+            Program.Field<CheckBox[,]>(f, "withoutcolor")[0, (int)PencilColor.Red - 1].Checked = leaveOut;
+            Program.Call(f, "UpdateOutputData");
             return f;
         }
-
-        static TC T<TC>(object o, string name) => (TC)o.GetType().GetField(name, Any).GetValue(o);
 
         // Saves the puzzle at 40 px a square through OutputForm's image output.
         static Bitmap Output(bool leaveOut)
@@ -38,7 +36,7 @@ namespace PzlPaint.Tests
                 object d = typeof(OutputForm).GetField("d", Any).GetValue(null);
                 d.GetType().GetField("savename").SetValue(d, file);
                 typeof(OutputForm).GetField("w", Any).SetValue(f, new BackgroundWorker { WorkerReportsProgress = true });
-                typeof(OutputForm).GetMethod("OnWorkOutPicture", Any).Invoke(f, new object[] { null, new DoWorkEventArgs(null) });
+                Program.Call(f, "OnWorkOutPicture", null, new DoWorkEventArgs(null));
             }
             using (var b = new Bitmap(file))
                 return new Bitmap(b);
@@ -79,14 +77,14 @@ namespace PzlPaint.Tests
         {
             using (var f = Dialog(true, 1, false))
             {
-                var doc = T<PrintDocument>(f, "pdoc");
+                var doc = Program.Field<PrintDocument>(f, "pdoc");
                 var pc = new PreviewPrintController();
                 doc.PrintController = pc;
                 doc.Print();
                 // The red character's middle lies in square (1,1) of the grid at the 1 inch margin; the
                 // preview page has 100 pixels per inch.
                 var page = (Bitmap)pc.GetPreviewPageInfo()[0].Image;
-                float s = T<bool>(f, "inch") ? 100 : 100 / 2.54f;
+                float s = Program.Field<bool>(f, "inch") ? 100 : 100 / 2.54f;
                 int minx = int.MaxValue, maxx = 0, miny = int.MaxValue, maxy = 0;
                 for (int y = 0; y < page.Height; y++)
                     for (int x = 0; x < page.Width; x++) {

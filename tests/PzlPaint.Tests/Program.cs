@@ -13,9 +13,22 @@ namespace PzlPaint.Tests
     {
         public static MainForm Start()
         {
-            // Also closes any message box, so that a broken job fails its test instead of hanging.
-            var ok = new Timer { Interval = 50 };
-            ok.Tick += delegate
+            var ok = AnswerDialogs();
+            var main = new MainForm();
+            main.Disposed += delegate { ok.Dispose(); };
+            main.Show();
+            WaitIdle(main);
+            return main;
+        }
+
+        /// <summary>
+        /// Answers the registration dialog with OK and closes any message box, so that a broken
+        /// job fails its test instead of hanging; dispose the timer to stop.
+        /// </summary>
+        public static Timer AnswerDialogs()
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                 {
@@ -23,12 +36,8 @@ namespace PzlPaint.Tests
                     else if (f.GetType().DeclaringType == typeof(MessageBox)) f.Close();
                 }
             };
-            ok.Start();
-            var main = new MainForm();
-            main.Disposed += delegate { ok.Dispose(); };
-            main.Show();
-            WaitIdle(main);
-            return main;
+            timer.Start();
+            return timer;
         }
 
         /// <summary>Pumps messages until every puzzle window has rebuilt its grid.</summary>

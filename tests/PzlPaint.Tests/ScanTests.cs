@@ -38,22 +38,13 @@ namespace PzlPaint.Tests
             return file;
         }
 
-        // A failed job shows a message box; closing it lets the test fail instead of hang.
-        static Timer ClosingMessageBoxes()
-        {
-            var timer = new Timer { Interval = 5000 };
-            timer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close(); };
-            timer.Start();
-            return timer;
-        }
-
         [Fact]
         public void NewImageFormFindsTheGridOfASlightlyTurnedPage()
         {
             string file = Page(10, 8, 40, 2f);
             var form = new NewImageForm();
             Program.Field<TextBox>(form, "txtFile").Text = file;
-            using (ClosingMessageBoxes())
+            using (Program.AnswerDialogs())
                 Program.Call(form, "OnClickOK", form, EventArgs.Empty);
             File.Delete(file);
 
@@ -71,7 +62,7 @@ namespace PzlPaint.Tests
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", file);
             var form = new NewScanForm(new Size(10, 10));
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", null);
-            using (ClosingMessageBoxes())
+            using (Program.AnswerDialogs())
                 Program.Call(form, "OnClickPreview", form, EventArgs.Empty);
             typeof(NewScanForm).GetField("recnum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
             var e = new DoWorkEventArgs(null);
