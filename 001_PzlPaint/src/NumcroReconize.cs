@@ -279,8 +279,8 @@ namespace PzlPaint
                     byte[][] bbs = new byte[ncnt][];
                     // 2개 이상으로 분리될 때, 분리한다.
                     tthr = w / ncnt;
-                    // In the single-digit case the full-cell fill buffer is passed with stride gw,
-                    // and Thinning cuts out the rc window itself.
+                    // Every slice keeps the full-cell layout with stride gw, and Thinning cuts out
+                    // its window itself; a single digit passes the fill buffer as it is.
                     if (ncnt == 1)
                     {
                         bbs[0] = buf;
@@ -288,14 +288,15 @@ namespace PzlPaint
                     }
                     else
                     {
-                        nw = tthr;
+                        nw = gw;
                         for (int s = 0; s < ncnt; s++)
                         {
-                            bbs[s] = new byte[tthr * h];
+                            bbs[s] = new byte[buf.Length];
 
                             for (int j = 0; j < h; j++)
                             {
-                                Array.Copy(bbs[s], j * tthr, buf, j * w + ncnt * tthr, tthr);
+                                int from = (rc.top + j) * gw + rc.left + s * tthr;
+                                Array.Copy(buf, from, bbs[s], from, tthr);
                             }
                         }
                     }

@@ -14,9 +14,10 @@ namespace PzlPaint.Tests
     public class ScanTests
     {
         // A printed page: an nx x ny grid of cell-pixel cells turned by angle degrees, with the
-        // numbers given as (x, y, number) triples drawn at the top left of their cells. The string
-        // format is given because the program changes the shared default one.
-        static string Page(int nx, int ny, int cell, float angle, params int[] numbers)
+        // numbers given as (x, y, number) triples drawn at the top left of their cells; with a
+        // step, their digits are drawn one by one that many pixels apart. The string format is
+        // given because the program changes the shared default one.
+        static string Page(int nx, int ny, int cell, float angle, int step, params int[] numbers)
         {
             string file = Path.GetTempFileName() + ".png";
             using (var bmp = new Bitmap(nx * cell + 200, ny * cell + 200))
@@ -32,7 +33,11 @@ namespace PzlPaint.Tests
                 for (int i = 0; i <= ny; i++)
                     g.DrawLine(pen, 0, i * cell, nx * cell, i * cell);
                 for (int i = 0; i < numbers.Length; i += 3)
-                    g.DrawString(numbers[i + 2].ToString(), font, Brushes.Black, numbers[i] * cell + 4, numbers[i + 1] * cell + 3, new StringFormat());
+                {
+                    string n = numbers[i + 2].ToString();
+                    for (int d = 0; d < (step == 0 ? 1 : n.Length); d++)
+                        g.DrawString(step == 0 ? n : n.Substring(d, 1), font, Brushes.Black, numbers[i] * cell + 4 + d * step, numbers[i + 1] * cell + 3, new StringFormat());
+                }
                 bmp.Save(file);
             }
             return file;
@@ -41,7 +46,7 @@ namespace PzlPaint.Tests
         [Fact]
         public void NewImageFormFindsTheGridOfASlightlyTurnedPage()
         {
-            string file = Page(10, 8, 40, 2f);
+            string file = Page(10, 8, 40, 2f, 0);
             var form = new NewImageForm();
             Program.Field<TextBox>(form, "txtFile").Text = file;
             using (Program.AnswerDialogs())
@@ -55,10 +60,8 @@ namespace PzlPaint.Tests
             Assert.InRange(form.ResImage.Width, 399, 406);
         }
 
-        [Fact]
-        public void ScannerReadsTheGridAndTheNumbersInItsCells()
+        static int[,] Scan(string file)
         {
-            string file = Page(3, 2, 100, 0, 0, 0, 7, 2, 1, 25);
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", file);
             var form = new NewScanForm(new Size(10, 10));
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", null);
@@ -71,7 +74,19 @@ namespace PzlPaint.Tests
 
             Assert.Equal(true, e.Result);
             Assert.Equal(new Size(3, 2), form.SquareSize);
-            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, form.Numbers);
+            return form.Numbers;
+        }
+
+        [Fact]
+        public void ScannerReadsTheGridAndTheNumbersInItsCells()
+        {
+            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, Scan(Page(3, 2, 100, 0, 0, 0, 0, 7, 2, 1, 25)));
+        }
+
+        [Fact]
+        public void ScannerReadsTwoDigitsThatTouch()
+        {
+            Assert.Equal(new[,] { { 38, -1 }, { -1, -1 }, { -1, 47 } }, Scan(Page(3, 2, 100, 0, 15, 0, 0, 38, 2, 1, 47)));
         }
 
         [Fact]
