@@ -26,7 +26,7 @@ namespace WIA
             string file = Environment.GetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE");
             if (File.Exists(file))
             {
-                DeviceInfos.Add(new DeviceInfo { path = file });
+                DeviceInfos.Add(new DeviceInfo { path = file, Properties = { { "Name", "Picture scanner (" + Path.GetFileName(file) + ")" } } });
             }
         }
     }
@@ -38,6 +38,7 @@ namespace WIA
     public class DeviceInfo
     {
         public WiaDeviceType Type = WiaDeviceType.ScannerDeviceType;
+        public Dictionary<string, object> Properties = new Dictionary<string, object>();
         internal string path;
 
         public Device Connect()

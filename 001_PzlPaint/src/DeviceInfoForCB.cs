@@ -8,5 +8,13 @@ namespace PzlPaint
     public class DeviceInfoForCB
     {
         public WIA.DeviceInfo info;
+
+        /// <summary>
+        /// The ComboBox shows the device's name.
+        /// </summary>
+        public override string ToString()
+        {
+            return info.Properties["Name"].ToString();
+        }
     }
 }
