@@ -434,7 +434,7 @@ namespace PzlPaint
         {
             var form = new PuzzleForm(pg);
             form.SizeChanged += OnPuzzleFormSizeChanged;
-            if (this.MdiChildren.Length > 0 && this.MdiChildren[0].WindowState == FormWindowState.Maximized)
+            if (this.ActiveMdiChild != null && this.ActiveMdiChild.WindowState == FormWindowState.Maximized)
                 form.WindowState = FormWindowState.Maximized;
             form.ZoomRate = this.tcZoomRate.SelectedIndex;
             form.MdiParent = this;
@@ -1159,6 +1159,8 @@ namespace PzlPaint
 
             AdjustImage(idlg.SquareSize, idlg.GridSize);
             pg.Margin = new Padding(0);
+            pg.ResetNumber();
+            pg.ResetTraceImages();
 
             pg.TraceImages.Add(new TraceImage(idlg.ResImage, new Point(0, 0)));
 
@@ -1752,11 +1754,13 @@ namespace PzlPaint
         {
             RedrawWindow = false;
 
+            // Read before the new window is shown: showing a maximised child restores the others.
+            FormWindowState state = this.ActiveMdiChild != null ? this.ActiveMdiChild.WindowState : FormWindowState.Normal;
             PuzzleForm pf = CreatePuzzleForm();
             if (this.MdiChildren.Length <= 1)
                 pf.WindowState = FormWindowState.Maximized;
             else
-                pf.WindowState = this.MdiChildren[0].WindowState;
+                pf.WindowState = state;
             pf.MdiParent = this;
             pf.Show();
             pf.Activate();
