@@ -147,6 +147,11 @@ namespace PzlPaint
 				return;
 			}
 			pzldic.DeleteDictionary(dicdata.id);
+			lstDic.Items.Remove(dicdata);
+			// One list stays checked, as at start.
+			if (lstDic.Items.Count > 0 && lstDic.CheckedIndices.Count == 0) {
+				lstDic.SetItemChecked(0, true);
+			}
 		}
 
 		protected override void OnResize(EventArgs e) {

@@ -756,6 +756,7 @@ namespace PzlPaint
 			this.AppendHistory((GridData)lstHistory.Items[historypos], false, true);
 			mainform.UpdateUndoRedo();
 			lstHistory.Invalidate();
+			panel.Invalidate();
 		}
 		public bool CanUndo
 		{
