@@ -1307,7 +1307,7 @@ namespace PzlPaint
                         nfont = new Font(Program.BasicFontName, sz, GraphicsUnit.Pixel);
                     using (SolidBrush br = new SolidBrush(Color.FromArgb(temp ? 127 : 255, col)))
                     {
-                        g.DrawString(nchar, nfont, br, rt.Left, rt.Top);
+                        g.DrawString(nchar, nfont, br, rt.Left, rt.Top, new StringFormat());
                     }
                 }
             }
@@ -1316,6 +1316,7 @@ namespace PzlPaint
                 RectangleF rt1 = rt, rt2 = rt;
 
                 StringFormat sf = (StringFormat)StringFormat.GenericTypographic.Clone();
+                sf.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
                 sf.Alignment = sf.LineAlignment = StringAlignment.Center;
                 StringFormat sf2 = (StringFormat)sf.Clone();
 
@@ -1400,10 +1401,9 @@ namespace PzlPaint
                                 Matrix mtx = new Matrix();
                                 mtx.Translate(-sz.Width / 2, -sz.Height / 2, MatrixOrder.Append);
                                 mtx.Scale(sp.Width, sp.Height, MatrixOrder.Append);
-                                mtx.Translate((sz.Width - (rt.Width / 2)) * sp.Width + rt.Left,
-                                    (sz.Height - (rt.Height / 2)) * sp.Height + rt.Top, MatrixOrder.Append);
+                                mtx.Translate(rt.Left + rt.Width / 2, rt.Top + rt.Height / 2, MatrixOrder.Append);
                                 g.Transform = mtx;
-                                g.DrawString(nchar, font, br, new RectangleF(0, 0, rt.Width, rt.Height), sf);
+                                g.DrawString(nchar, font, br, new RectangleF(0, 0, sz.Width, sz.Height), sf);
                                 g.ResetTransform();
                             }
                             else

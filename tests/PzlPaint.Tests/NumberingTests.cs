@@ -42,5 +42,34 @@ namespace PzlPaint.Tests
                 main.Dispose();
             }
         }
+
+        // An arrow-style number as tall as its cell is drawn inside the cell when the panel paints.
+        [Fact]
+        public void ArrowNumberPutsInkInItsCell()
+        {
+            MainForm main = Program.Start();
+            try
+            {
+                main.PuzzleGrid.SetNumber(0, 0, new SquareNumber(12, SquareNumber.NO_NUMBER));
+                Program.Call(main, "OnClickNumType", Program.Field<ToolStripMenuItem>(main, "toolNumArrow"), null);
+                Control panel = ((PuzzleForm)main.ActiveMdiChild).PuzzleGridPanel;
+                var cell = (RectangleF)Program.Call(panel, "get_DrawRect");
+                SizeF size = main.PuzzleGrid.GridSize;
+                int ink = 0;
+                using (var b = new Bitmap(panel.Width, panel.Height))
+                {
+                    using (Graphics g = Graphics.FromImage(b))
+                        Program.Call(panel, "OnPaint", new PaintEventArgs(g, panel.ClientRectangle));
+                    for (int y = (int)cell.Top + 2; y < cell.Top + size.Height - 2; y++)
+                        for (int x = (int)cell.Left + 2; x < cell.Left + size.Width - 2; x++)
+                            if (b.GetPixel(x, y).GetBrightness() < 0.5f) ink++;
+                }
+                Assert.True(ink > 20);
+            }
+            finally
+            {
+                main.Dispose();
+            }
+        }
     }
 }
