@@ -445,8 +445,8 @@ namespace PzlPaint
 			int allh = gridsz_px * gy + line.Vertical;
 			// Each tile is at most 5000 px per side. For example, allw = 12010 gives 3 tiles,
 			// 5000, 5000 and 2010 wide.
-			unit_x = allw / 5000 + 1;
-			unit_y = allh / 5000 + 1;
+			unit_x = (allw - 1) / 5000 + 1;
+			unit_y = (allh - 1) / 5000 + 1;
 			Bitmap[,] bmps = new Bitmap[unit_x,unit_y];
 			// The character font height is a fraction of the cell; for example, 20 px * 0.8 = 16
 			// px.
@@ -463,10 +463,10 @@ namespace PzlPaint
 			w.ReportProgress(prog,PzlPaint.Properties.Resources.str_CreateImage);
 			for (int u = 0; u < unit_y; u++)
 			{
-				int wy = u == unit_y - 1 ? allh % 5000 : 5000;
+				int wy = u == unit_y - 1 ? allh - u * 5000 : 5000;
 				for (int t = 0; t < unit_x; t++)
 				{
-					int wx = t == unit_x - 1 ? allw % 5000 : 5000;
+					int wx = t == unit_x - 1 ? allw - t * 5000 : 5000;
 					bmps[t,u] = new Bitmap(wx,wy,
 						System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 					// 描画
@@ -738,8 +738,8 @@ namespace PzlPaint
 			int allw = gridsz_px * gx + line.Horizontal;
 			int allh = gridsz_px * gy + line.Vertical;
 			// 縦横何ページに印刷？
-			int page_unit_x = allw / rc_.Width + 1;
-			int page_unit_y = allh / rc_.Height + 1;
+			int page_unit_x = (allw - line.Horizontal - 1) / rc_.Width + 1;
+			int page_unit_y = (allh - line.Vertical - 1) / rc_.Height + 1;
 			// ガイドを印刷
 			if (d.guide) {
 				if (page_unit_x > 1 || page_unit_y > 1) {
@@ -1049,48 +1049,6 @@ namespace PzlPaint
 					GridTool.DrawPuzzleChar(g,font,GridTool.FromPencilColor(g_.charcolor),
 						crc,g_.c,g_.charrotate);
 				}
-				if (!d.without_line[(int)g_.leftlinecolor]) {
-					// Cell lines scale with the cell, not with thick; for example, a 30 px cell
-					// gives 2 px lines.
-					using(Pen p = new Pen(GridTool.FromPencilColor(g_.leftlinecolor),rc.Width / 15.0f)) {
-						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
-						g.DrawLine(p,rc.Left,rc.Top,rc.Left,rc.Bottom);
-					}
-				}
-				if (!d.without_line[(int)g_.toplinecolor]) {
-					using(Pen p = new Pen(GridTool.FromPencilColor(g_.toplinecolor),rc.Height / 15.0f)) {
-						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
-						g.DrawLine(p,rc.Left,rc.Top,rc.Right,rc.Top);
-					}
-				}
-				if (!d.without_line[(int)g_.ctoplinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.ctoplinecolor), rc.Width / 15.0f)) {
-						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
-						float midx = rc.Left + rc.Width / 2.0f;
-						g.DrawLine(p, midx, rc.Top, midx, rc.Top + rc.Height / 2.0f);
-					}
-				}
-				if (!d.without_line[(int)g_.cbottomlinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cbottomlinecolor), rc.Width / 15.0f)) {
-						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
-						float midx = rc.Left + rc.Width / 2.0f;
-						g.DrawLine(p, midx, rc.Top + rc.Height / 2.0f, midx, rc.Bottom);
-					}
-				}
-				if (!d.without_line[(int)g_.cleftlinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cleftlinecolor), rc.Height / 15.0f)) {
-						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
-						float midy = rc.Top + rc.Height / 2.0f;
-						g.DrawLine(p, rc.Left, midy, rc.Left + rc.Width / 2.0f, midy);
-					}
-				}
-				if (!d.without_line[(int)g_.crightlinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.crightlinecolor), rc.Height / 15.0f)) {
-						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
-						float midy = rc.Top + rc.Height / 2.0f;
-						g.DrawLine(p, rc.Left + rc.Width / 2.0f, midy, rc.Right, midy);
-					}
-				}
 			}
 			// Stays true only for cells inside the margin band and outside its four corner areas.
 			bool iscircle = true;
@@ -1295,6 +1253,51 @@ namespace PzlPaint
 										Brushes.Black,
 										r
 										);
+					}
+				}
+			}
+			// The cell's lines are drawn over the grid lines, as on the screen.
+			if (g_ != null) {
+				if (!d.without_line[(int)g_.leftlinecolor]) {
+					// Cell lines scale with the cell, not with thick; for example, a 30 px cell
+					// gives 2 px lines.
+					using(Pen p = new Pen(GridTool.FromPencilColor(g_.leftlinecolor),rc.Width / 15.0f)) {
+						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+						g.DrawLine(p,rc.Left,rc.Top,rc.Left,rc.Bottom);
+					}
+				}
+				if (!d.without_line[(int)g_.toplinecolor]) {
+					using(Pen p = new Pen(GridTool.FromPencilColor(g_.toplinecolor),rc.Height / 15.0f)) {
+						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+						g.DrawLine(p,rc.Left,rc.Top,rc.Right,rc.Top);
+					}
+				}
+				if (!d.without_line[(int)g_.ctoplinecolor]) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.ctoplinecolor), rc.Width / 15.0f)) {
+						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+						float midx = rc.Left + rc.Width / 2.0f;
+						g.DrawLine(p, midx, rc.Top, midx, rc.Top + rc.Height / 2.0f);
+					}
+				}
+				if (!d.without_line[(int)g_.cbottomlinecolor]) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cbottomlinecolor), rc.Width / 15.0f)) {
+						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+						float midx = rc.Left + rc.Width / 2.0f;
+						g.DrawLine(p, midx, rc.Top + rc.Height / 2.0f, midx, rc.Bottom);
+					}
+				}
+				if (!d.without_line[(int)g_.cleftlinecolor]) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cleftlinecolor), rc.Height / 15.0f)) {
+						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+						float midy = rc.Top + rc.Height / 2.0f;
+						g.DrawLine(p, rc.Left, midy, rc.Left + rc.Width / 2.0f, midy);
+					}
+				}
+				if (!d.without_line[(int)g_.crightlinecolor]) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.crightlinecolor), rc.Height / 15.0f)) {
+						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
+						float midy = rc.Top + rc.Height / 2.0f;
+						g.DrawLine(p, rc.Left + rc.Width / 2.0f, midy, rc.Right, midy);
 					}
 				}
 			}

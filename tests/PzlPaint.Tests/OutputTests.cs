@@ -59,6 +59,8 @@ namespace PzlPaint.Tests
                 Assert.Equal(new Size(122, 122), b.Size);
                 Assert.True(RedPixels(b) > 20);
                 Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(42, 60).ToArgb());
+                // The line lies over the black grid line on the cell's left edge at x = 41.
+                Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(41, 60).ToArgb());
             }
         }
 
@@ -69,6 +71,23 @@ namespace PzlPaint.Tests
             {
                 Assert.Equal(0, RedPixels(b));
                 Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(42, 60).ToArgb());
+            }
+        }
+
+        // Fit to size makes the 3 x 3 grid as wide as the page's margin bounds, less the border
+        // lines' margin.
+        [Fact]
+        public void FitToSizePrintsAGridThatFitsOnOnePage()
+        {
+            using (var f = Dialog(true, 1, false))
+            {
+                Program.Field<RadioButton>(f, "rdoFitImage").Checked = true;
+                Program.Call(f, "UpdateOutputData");
+                var doc = Program.Field<PrintDocument>(f, "pdoc");
+                var pc = new PreviewPrintController();
+                doc.PrintController = pc;
+                doc.Print();
+                Assert.Single(pc.GetPreviewPageInfo());
             }
         }
 
