@@ -2196,6 +2196,8 @@ namespace PzlPaint
                                 sw.Write('　');
                             else if (!ishtml && data.c == '╳')
                                 sw.Write('✕');
+                            else if (ishtml)
+                                sw.Write(System.Net.WebUtility.HtmlEncode(data.c.ToString()));
                             else
                                 sw.Write(p.TempGridData[x, y].c);
 
@@ -2210,6 +2212,7 @@ namespace PzlPaint
 
                 if (ishtml)
                 {
+                    sw.WriteLine("</table>");
                     sw.WriteLine("</body>");
                     sw.WriteLine("</html>");
                 }
