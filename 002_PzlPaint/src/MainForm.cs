@@ -2200,6 +2200,8 @@ namespace PzlPaint
                                 sw.Write('　');
                             else if (!ishtml && data.c == '╳')
                                 sw.Write('✕');
+                            else if (ishtml)
+                                sw.Write(System.Net.WebUtility.HtmlEncode(data.c.ToString()));
                             else
                                 sw.Write(p.TempGridData[x, y].c);
 
@@ -2214,6 +2216,7 @@ namespace PzlPaint
 
                 if (ishtml)
                 {
+                    sw.WriteLine("</table>");
                     sw.WriteLine("</body>");
                     sw.WriteLine("</html>");
                 }
