@@ -74,11 +74,12 @@ namespace PzlPaint
             this.path = path;
             this.enc = encoding;
             this.delmi = tab ? "\t" : ",";
+            TextFieldParser p = null;
             try
             {
                 // Only the first row is read here, to offer its fields as column choices. An empty
                 // file makes ReadFields return null, which ends in the catch below.
-                TextFieldParser p = new TextFieldParser(path, encoding);
+                p = new TextFieldParser(path, encoding);
                 p.TextFieldType = FieldType.Delimited;
                 p.SetDelimiters(new string[] { delmi });
                 string[] fields = p.ReadFields();
@@ -98,6 +99,7 @@ namespace PzlPaint
             }
             catch (Exception) {
                 errmsg = Properties.Resources.str_WrongFile;
+                if (p != null) p.Close();
             };
 
             // 表示パネル設定
@@ -190,6 +192,7 @@ namespace PzlPaint
         private void OnWorkImport(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker w = (BackgroundWorker)sender;
+            TextFieldParser p = null;
             
             // 辞書インポート
             try
@@ -204,7 +207,7 @@ namespace PzlPaint
 
                 string tword, thint;
 
-                TextFieldParser p = new TextFieldParser(path, enc);
+                p = new TextFieldParser(path, enc);
                 p.TextFieldType = FieldType.Delimited;
                 p.SetDelimiters(new string[] { delmi });
 
@@ -212,7 +215,11 @@ namespace PzlPaint
                 while (!p.EndOfData)
                 {
                     // Cancellation is checked once per row.
-                    if (w.CancellationPending) break;
+                    if (w.CancellationPending)
+                    {
+                        e.Cancel = true;
+                        break;
+                    }
 
                     string[] fields = p.ReadFields();
 
@@ -239,16 +246,18 @@ namespace PzlPaint
                         i++;
                     }
                 }
-                pzldic.Commit();
+                // A cancelled run is rolled back below instead.
+                if (!e.Cancel) pzldic.Commit();
             }
             catch (Exception exp)
             {
                 e.Result = exp;
             }
+            if (p != null) p.Close();
 
             // Clearing the name and number makes AddDictionaryData return null after a failure or
             // cancel.
-            if (w.CancellationPending || e.Result is Exception)
+            if (e.Cancel || e.Result is Exception)
             {
                 pzldic.Rollback();
                 this.dicname = null;
@@ -262,7 +271,8 @@ namespace PzlPaint
         private void OnImportComplete(object sender, RunWorkerCompletedEventArgs e)
         {
             // On error the message is shown and the settings panel returns so the user can retry.
-            if (e.Result is Exception)
+            // Result is not read after a cancel, which it would throw on.
+            if (!e.Cancelled && e.Result is Exception)
             {
                 Exception res = (Exception)e.Result;
                 System.Windows.Forms.MessageBox.Show(this, res.Message,

@@ -42,11 +42,11 @@ namespace PzlPaint
 		}
 
 		private void OnClickAddDic(object sender, EventArgs e) {
-			int index = 0;
+			int index = 1;
 			FileDialogEx	filedialog = new FileDialogEx(true);
 			DecodeCtrl decctrl = new DecodeCtrl();
 			filedialog.SubControl = decctrl;
-			// Stays 0 unless the user changes the file type in the dialog.
+			// The dialog shows the first type; index changes only if the user picks another.
 			filedialog.OnFilterIndexChanged += new FileDialogEx.FilterIndexChangedHandler(delegate(int n) { index = n;});
 			filedialog.Filter = PzlPaint.Properties.Resources.CmmFilter + Common.Properties.Resources.AllFilter;
 
@@ -54,15 +54,16 @@ namespace PzlPaint
 				return;
 			}
 
-			// The flag is true only when a type change selected the first filter. If the type is
-			// never changed, index stays 0.
+			// The first filter is the tab-separated type.
 			DicImportForm importform = new DicImportForm(pzldic, filedialog.FileName, decctrl.SelectedEncoding, index == 1);
 			if (importform.ErrMsg != null) {
 				MessageBox.Show(importform.ErrMsg, Common.Properties.Resources.str_Notice, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				importform.Dispose();
 				return;
 			}
 			importform.ShowDialog();
 			DictionaryData	dicdata = importform.AddDictionaryData;
+			importform.Dispose();
 			if (dicdata != null) {
 				int	n = lstDic.Items.Add(dicdata);
 				lstDic.SetItemChecked(n, true);

@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -29,6 +31,69 @@ namespace PzlPaint.Tests
             Assert.Equal("cat", dic.SQLite.ExecScalar("select hint from dic" + id + " where word = 'ネコ'"));
             Assert.Equal("dog", dic.SQLite.ExecScalar("select hint from dic" + id + " where word = 'イヌ'"));
             dic.DeleteDictionary("imported");
+        }
+
+        [Fact]
+        public void CancelledImportLeavesNoList()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "words.txt");
+            File.WriteAllLines(path, Enumerable.Range(0, 1000).Select(i => "w" + i + "\th"));
+            var dic = new PzlDictionary();
+            dic.DeleteDictionary("cancelled");
+
+            var form = new DicImportForm(dic, path, Encoding.UTF8, true);
+            Program.Field<TextBox>(form, "txtName").Text = "cancelled";
+            var w = Program.Field<BackgroundWorker>(form, "w");
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate { if (!w.IsBusy) form.Close(); };
+            form.Shown += delegate
+            {
+                Program.Call(form, "OnClickImport", form, EventArgs.Empty);
+                Program.Call(form, "OnClickImportCancel", form, EventArgs.Empty);
+                timer.Start();
+            };
+            form.ShowDialog();
+            timer.Dispose();
+
+            Assert.Null(form.AddDictionaryData);
+            Assert.Equal(-1, dic.GetDictionaryID("cancelled"));
+        }
+
+        [Fact]
+        public void FileOfTheDialogsFirstTypeIsReadTabSeparated()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "words.txt");
+            File.WriteAllText(path, "word\thint\nねこ\tcat\n");
+            var dic = new PzlDictionary();
+            dic.DeleteDictionary("typed");
+
+            // The user picks the file and keeps the type the dialog shows first.
+            Environment.SetEnvironmentVariable("PZLPAINT_OPEN_FILE", path);
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                var f = Application.OpenForms.OfType<DicImportForm>().FirstOrDefault(x => x.Visible);
+                if (f == null) return;
+                timer.Stop();
+                Program.Field<TextBox>(f, "txtName").Text = "typed";
+                Program.Call(f, "OnClickImport", f, EventArgs.Empty);
+            };
+            timer.Start();
+            MainForm main = Program.Start();
+            try
+            {
+                var form = Program.Field<DictEditForm>(main, "dictform");
+                Program.Call(form, "OnClickAddDic", form, EventArgs.Empty);
+            }
+            finally
+            {
+                timer.Dispose();
+                Environment.SetEnvironmentVariable("PZLPAINT_OPEN_FILE", null);
+                main.Dispose();
+            }
+
+            Assert.Equal("ネコ", dic.SQLite.ExecScalar("select word from dic" + dic.GetDictionaryID("typed")));
+            dic.DeleteDictionary("typed");
         }
     }
 }
