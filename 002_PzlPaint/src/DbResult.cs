@@ -74,8 +74,9 @@ namespace PzlPaint
 		}
 		public void Close()
 		{
+			reader.Close();
 			command.Dispose();
-			// The command is disposed before the lock is released.
+			// The reader and the command are closed before the lock is released.
 			System.Threading.Monitor.Exit(lockobj);
 		}
 

@@ -69,18 +69,22 @@ namespace PzlPaint
 					query.Append(" or ");
 				}
 				first = false;
-				// With an empty target the query ends in "where ;", which the database will
-				// reject.
 				query.AppendFormat("name = '{0}'", Escape(t));
+			}
+			// An empty target selects nothing.
+			if (first)
+			{
+				query.Append("0");
 			}
 			query.Append(";");
 			DbResult reader = null;
 			try
 			{
 				reader = sm.ExecCommand(query.ToString());
+				// The new target replaces the earlier one.
+				target_dic.Clear();
 				foreach (Dictionary<string, object> res in reader)
 				{
-					// Names are added to the existing set; earlier targets are never cleared here.
 					target_dic.Add((string)res["name"]);
 				}
 			}
@@ -95,7 +99,7 @@ namespace PzlPaint
 
 		public int CreateDictionaryTable(string name)
 		{
-			if (sm.ExistTable(name))
+			if (ExistDictionary(name))
 			{
 				throw new Exception();
 			}

@@ -72,15 +72,15 @@ namespace PzlPaint
         public DbResult ExecCommand(string sqlcmd, params object[] args)
         {
             DbResult result = null;
+            // The command is not disposed here but goes to DbResult together with lockobj. If
+            // that fails, lockobj is exited and the exception rethrown.
+            DbCommand cmd = connection.CreateCommand();
+            cmd.CommandText = sqlcmd;
+            // Values go in as parameters @p0, @p1, ... in order.
+            for (int i = 0; i < args.Length; i++)
+                cmd.Parameters.Add(new SQLiteParameter("@p" + i, args[i]));
             try
             {
-                // The command is not disposed here but goes to DbResult together with lockobj. If
-                // that fails, lockobj is exited and the exception rethrown.
-                DbCommand cmd = connection.CreateCommand();
-                cmd.CommandText = sqlcmd;
-                // Values go in as parameters @p0, @p1, ... in order.
-                for (int i = 0; i < args.Length; i++)
-                    cmd.Parameters.Add(new SQLiteParameter("@p" + i, args[i]));
                 result = new DbResult(cmd, lockobj);
             }
             catch (Exception)

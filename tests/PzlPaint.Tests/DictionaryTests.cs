@@ -21,6 +21,10 @@ namespace PzlPaint.Tests
             Assert.Equal(id, dic.GetDictionaryID("animals"));
             Assert.Equal(-1, dic.GetDictionaryID("no such list"));
 
+            // A query closed before its last row leaves the list free to delete.
+            DbResult reader = dic.SQLite.ExecCommand("select word from dic" + id);
+            reader.MoveNext();
+            reader.Close();
             dic.DeleteDictionary("animals");
             Assert.DoesNotContain(dic.EnumDictionaries(), d => d.name == "animals");
         }
