@@ -155,7 +155,7 @@ namespace PzlPaint
                     }
                     if (my < 0)
                         continue;
-                    if (j >= s.Height + m.Vertical)
+                    if (my >= s.Height + m.Vertical)
                         break;
 
                     for (int i = 0; i < size.Width + margin.Horizontal; ++i)
@@ -178,7 +178,7 @@ namespace PzlPaint
                         }
                         if (mx < 0)
                             continue;
-                        if (i >= s.Width + m.Horizontal)
+                        if (mx >= s.Width + m.Horizontal)
                             break;
 
                         newnum[mx, my] = num_temp[i, j];

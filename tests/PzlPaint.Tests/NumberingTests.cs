@@ -71,5 +71,17 @@ namespace PzlPaint.Tests
                 main.Dispose();
             }
         }
+
+        // Taking a row off the top margin and a column off the left margin keeps the puzzle's
+        // size, so the number in its last cell stays.
+        [Fact]
+        public void ShrinkingTheTopAndLeftMarginsKeepsTheLastCellsNumber()
+        {
+            var pg = new PuzzleGrid(new Size(5, 5), new Padding(2, 2, 0, 0));
+            var num = new SquareNumber(10, SquareNumber.NO_NUMBER);
+            pg.SetNumber(4, 4, num);
+            pg.Margin = new Padding(1, 1, 0, 0);
+            Assert.Same(num, pg.GetNumber(4, 4, true));
+        }
     }
 }
