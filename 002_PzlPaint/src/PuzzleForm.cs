@@ -848,12 +848,12 @@ namespace PzlPaint
 			for (int i = count - 1; i >= 0; i--)
 			{
 				int index = lstHistory.SelectedIndices[i];
-				if (historypos == index)
+				if (historypos == index && index > 0)
 				{
 					historypos++;
 				}
 				if (index > 0) lstHistory.Items.RemoveAt(index);
-				historypos--;
+				if (index > 0 && index < historypos) historypos--;
 			}
 			if (historypos < 0) historypos = 0;
 

@@ -86,5 +86,31 @@ namespace PzlPaint.Tests
                 main.Dispose();
             }
         }
+
+        // Erasing a selected entry that lies after the current one leaves the current entry, and
+        // the cells it set, as they were.
+        [Fact]
+        public void ErasingAnEntryAfterTheCurrentOneKeepsTheCurrentEntry()
+        {
+            MainForm main = Program.Start();
+            try
+            {
+                var pf = (PuzzleForm)main.ActiveMdiChild;
+                pf.AppendHistory('A', PencilColor.Black, CharRotate.R0, new Point(0, 0), new Point(0, 0));
+                pf.AppendHistory('B', PencilColor.Black, CharRotate.R0, new Point(1, 0), new Point(1, 0));
+                pf.Undo();
+                Program.WaitIdle(main);
+
+                pf.HistoryListBox.SetSelected(2, true);
+                Program.Call(pf, "OnClickEraseSel", pf, EventArgs.Empty);
+                Program.WaitIdle(main);
+                Assert.Equal(2, pf.HistoryListBox.Items.Count);
+                Assert.Equal('A', pf.TempGridData[0, 0]?.c);
+            }
+            finally
+            {
+                main.Dispose();
+            }
+        }
     }
 }
