@@ -433,7 +433,7 @@ namespace PzlPaint
                 // top or bottom margins take wide letters.
                 if (!pg.IsOnMainGrid(gpos))
                 {
-                    if (((pg.NumberType == NumberType.Shogi && gpos.X < 0)
+                    if (pg.NumberType == NumberType.Shogi && ((gpos.X < 0)
                             || gpos.X >= pg.Size.Width))
                     {
                         top = ConvertToKansuzi(sn.a);

@@ -452,12 +452,14 @@ namespace PzlPaint
 				};
 				busytimer.Start();
 			};
-			if (gthread != null)
+			// The worker clears gthread when it ends, so it is read once.
+			System.Threading.Thread oldthread = gthread;
+			if (oldthread != null)
 			{
 				// Only one rebuild runs at a time, because the previous one is aborted and joined
 				// before the new thread starts.
-				gthread.Abort();
-				gthread.Join();
+				oldthread.Abort();
+				oldthread.Join();
 			}
 			gthread = new System.Threading.Thread(ResetGridDataThread);
 			gthread.Start();
@@ -479,7 +481,8 @@ namespace PzlPaint
 		{
 			// Replays items 0 through historypos into a fresh grid. index counts down once per
 			// item, and the loop stops once it goes negative. Progress is in thousandths: with
-			// historypos 4, the first item gives (4-3)*1000/4 = 250 and the fourth gives 1000.
+			// historypos 4, the first of the five items gives (4-3)*1000/5 = 200 and the fifth
+			// gives 1000.
 			int index = historypos;
 			try
 			{
@@ -492,7 +495,7 @@ namespace PzlPaint
 					index--;
 					if (historypos != 0)
 					{
-						progress = (historypos - index) * 1000 / historypos;
+						progress = (historypos - index) * 1000 / (historypos + 1);
 					}
 					else
 					{

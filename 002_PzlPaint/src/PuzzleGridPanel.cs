@@ -295,7 +295,7 @@ namespace PzlPaint
                                 {
                                     // A thick pen marks the outer margin edge and the puzzle
                                     // border. Every other edge is dash-dot.
-                                    if (sy_ == spy || sy_ == h + pg.Margin.Bottom || sy_ == 0 || sy_ == h) // マージンとパズルの境界線
+                                    if (sy_ == -pg.Margin.Top || sy_ == h + pg.Margin.Bottom || sy_ == 0 || sy_ == h) // マージンとパズルの境界線
                                         pen = bpen;
                                     else
                                         pen = vpen;
@@ -307,7 +307,7 @@ namespace PzlPaint
                             }
                             else
                             {
-                                if (sy_ == spy || sy_ == h + pg.Margin.Bottom || sy_ == 0 || sy_ == h) // マージンとパズルの境界線
+                                if (sy_ == -pg.Margin.Top || sy_ == h + pg.Margin.Bottom || sy_ == 0 || sy_ == h) // マージンとパズルの境界線
                                     pen = bpen;
                                 else
                                     pen = vpen;
@@ -324,7 +324,7 @@ namespace PzlPaint
                             {
                                 if (sx_ >= 0 && sx_ <= w) // パズル面上ならOK
                                 {
-                                    if (sx_ == spx || sx_ == w + pg.Margin.Right || sx_ == 0 || sx_ == w) // マージンとパズルの境界線
+                                    if (sx_ == -pg.Margin.Left || sx_ == w + pg.Margin.Right || sx_ == 0 || sx_ == w) // マージンとパズルの境界線
                                         pen = bpen;
                                     else
                                         pen = vpen;
@@ -336,7 +336,7 @@ namespace PzlPaint
                             }
                             else
                             {
-                                if (sx_ == spx || sx_ == w + pg.Margin.Right || sx_ == 0 || sx_ == w) // マージンとパズルの境界線
+                                if (sx_ == -pg.Margin.Left || sx_ == w + pg.Margin.Right || sx_ == 0 || sx_ == w) // マージンとパズルの境界線
                                     pen = bpen;
                                 else
                                     pen = vpen;
@@ -1380,7 +1380,7 @@ namespace PzlPaint
                     // font, shrunk to fit the cell.
                     if (!pg.IsOnMainGrid(gpos))
                     {
-                        if (pg.NumberType == NumberType.Shogi && gpos.X < 0 || gpos.X >= pg.Size.Width)
+                        if (pg.NumberType == NumberType.Shogi && (gpos.X < 0 || gpos.X >= pg.Size.Width))
                         {
                             nchar = GridTool.ConvertVertical(nchar); // 将棋で段は縦書きに
                         }
@@ -1722,6 +1722,7 @@ namespace PzlPaint
             var tf = new TextForm(pf, mf, new Rectangle(tl.X, tl.Y, br.X - tl.X, br.Y - tl.Y));
             tf.Location = GetFormPositionFromSquare();
             tf.ShowDialog();
+            tf.Dispose();
         }
 
         void Fill(PuzzleForm pf, int px, int py)
@@ -1817,7 +1818,11 @@ namespace PzlPaint
                                         rect.Offset(2, 2);
                                         rect.Width -= 2;
                                         txtchar.Bounds = rect;
-                                        txtchar.Font = new Font(txtchar.Font.Name, rect.Height - 4, GraphicsUnit.Pixel);
+                                        // Until the first Ctrl+click the box shows the panel's own
+                                        // font, which is not the box's to dispose.
+                                        Font oldfont = txtchar.Font;
+                                        txtchar.Font = new Font(oldfont.Name, rect.Height - 4, GraphicsUnit.Pixel);
+                                        if (oldfont != Font) oldfont.Dispose();
                                         txtchar.Visible = true;
                                         txtchar.Focus();
                                     }
@@ -1876,6 +1881,7 @@ namespace PzlPaint
                                             Common.Properties.Resources.str_Notice, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     }
                                 }
+                                ofd.Dispose();
                             }
                         }
                         else if (mf.CursorType == CursorType.Text)
