@@ -429,8 +429,8 @@ namespace PzlPaint
             }
             else if (type == NumberType.Shogi || type == NumberType.Chess)
             {
-                // Only margin cells get board labels. Left or right margins take kanji numerals,
-                // top or bottom margins take wide letters.
+                // Only margin cells get board labels. Shogi's left or right margins take kanji
+                // numerals, chess's top or bottom margins take wide letters.
                 if (!pg.IsOnMainGrid(gpos))
                 {
                     if (pg.NumberType == NumberType.Shogi && ((gpos.X < 0)
@@ -438,7 +438,7 @@ namespace PzlPaint
                     {
                         top = ConvertToKansuzi(sn.a);
                     }
-                    else if (((pg.NumberType == NumberType.Chess && gpos.Y < 0)
+                    else if (pg.NumberType == NumberType.Chess && ((gpos.Y < 0)
                             || gpos.Y >= pg.Size.Height))
                     {
                         if (sn.a < 0)
