@@ -190,9 +190,9 @@ namespace PzlPaint
         /// </summary>
         public byte GetGrayScale(int x, int y)
         {
-            // This returns the raw palette index. CreateImageBuffer calls it only when palette
-            // entry k is the gray 255 - k.
-            return Get8bitPalette(x, y);
+            // CreateImageBuffer calls it only when palette entry k is the gray 255 - k, so the
+            // index is turned back into that gray.
+            return (byte)(0xff - Get8bitPalette(x, y));
         }
 
         /// <summary>
@@ -239,9 +239,12 @@ namespace PzlPaint
                 case PixelFormat.Format16bppRgb555:
                     {
                         // row is in bytes, so halving it indexes 16-bit words. Each channel is 5
-                        // bits wide, so the values passed on are in 0..31.
+                        // bits wide and is scaled from 0..31 to 0..255.
                         uint v = ((ushort*)bits)[y * row / 2 + x];
-                        color = Color.FromArgb((byte)(v >> 10 & 0x1f), (byte)(v >> 5 & 0x1f), (byte)(v & 0x1f));
+                        color = Color.FromArgb(
+                          (byte)((v >> 10 & 0x1f) * 255 / 31),
+                          (byte)((v >> 5 & 0x1f) * 255 / 31),
+                          (byte)((v & 0x1f) * 255 / 31));
                     }
                     break;
                 case PixelFormat.Format24bppRgb:
@@ -404,7 +407,7 @@ namespace PzlPaint
 
             ColorPalette p = bmp.Palette;
             // Entry i is gray level i, except entry 1, which is set to red.
-            for (int i = 0; i < 255; ++i)
+            for (int i = 0; i < 256; ++i)
             {
                 p.Entries[i] = Color.FromArgb(i, i, i);
                 if (i == 1)
@@ -435,7 +438,14 @@ namespace PzlPaint
 
             bmp.UnlockBits(bmdata);
 
-            bmp.Save(path, System.Drawing.Imaging.ImageFormat.Bmp);
+            try
+            {
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+            finally
+            {
+                bmp.Dispose();
+            }
         }
 
         // 非高速化　かつ　微調整版

@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using PzlPaint;
 using PzlPaint.SubForm;
@@ -58,6 +60,35 @@ namespace PzlPaint.Tests
             Assert.InRange(form.GridSize.Width, 39.5f, 40.5f);
             Assert.InRange(form.GridSize.Height, 39.5f, 40.5f);
             Assert.InRange(form.ResImage.Width, 399, 406);
+        }
+
+        [Fact]
+        public void NewImageFormReadsAGreyPageWhosePaletteRunsFromWhite()
+        {
+            string png = Page(10, 8, 40, 2f, 0), file = png + ".bmp";
+            using (var page = new Bitmap(png))
+            using (var bmp = new Bitmap(page.Width, page.Height, PixelFormat.Format8bppIndexed))
+            {
+                ColorPalette palette = bmp.Palette;
+                for (int k = 0; k < 256; k++)
+                    palette.Entries[k] = Color.FromArgb(255 - k, 255 - k, 255 - k);
+                bmp.Palette = palette;
+                BitmapData bd = bmp.LockBits(new Rectangle(Point.Empty, bmp.Size), ImageLockMode.WriteOnly, bmp.PixelFormat);
+                for (int y = 0; y < bmp.Height; y++)
+                    for (int x = 0; x < bmp.Width; x++)
+                        Marshal.WriteByte(bd.Scan0, y * bd.Stride + x, (byte)(255 - page.GetPixel(x, y).G));
+                bmp.UnlockBits(bd);
+                bmp.Save(file, ImageFormat.Bmp);
+            }
+            var form = new NewImageForm();
+            Program.Field<TextBox>(form, "txtFile").Text = file;
+            using (Program.AnswerDialogs())
+                Program.Call(form, "OnClickOK", form, EventArgs.Empty);
+            File.Delete(png);
+            File.Delete(file);
+
+            Assert.Equal(new Size(10, 8), form.SquareSize);
+            Assert.InRange(form.ResImage.GetPixel(20, 20).R, (byte)200, (byte)255);
         }
 
         static int[,] Scan(string file)
