@@ -104,7 +104,7 @@ namespace PzlPaint
                 else if (ra == 270)
                     x0 += Image.Height;
 
-                rpos[i] = new Point((int)x0, (int)y0);
+                rpos[i] = new Point((int)Math.Round(x0), (int)Math.Round(y0));
             }
 
             // After rotation the corners sit in a different order; each branch picks the pair that
@@ -216,6 +216,7 @@ namespace PzlPaint
                 Pen p = new Pen(SystemColors.WindowText);
                 p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
                 g.DrawRectangle(p, scanrect);
+                p.Dispose();
                 Rectangle[] rcs = GetMoveRects();
                 foreach (Rectangle rc in rcs)
                 {
@@ -496,9 +497,12 @@ namespace PzlPaint
             if (mousedown)
             {
                 // The frame is kept within the image once the button is released. Only one side is
-                // clamped per axis.
+                // clamped per axis; an edge dragged out past the left or top is trimmed, while a
+                // moved frame is shifted back.
                 if (scanrect.X < 0)
                 {
+                    if (ptype != PointType.Move)
+                        scanrect.Width += scanrect.X;
                     scanrect.X = 0;
                 }
                 else if (scanrect.Right > ClientSize.Width)
@@ -508,6 +512,8 @@ namespace PzlPaint
 
                 if (scanrect.Y < 0)
                 {
+                    if (ptype != PointType.Move)
+                        scanrect.Height += scanrect.Y;
                     scanrect.Y = 0;
                 }
                 else if (scanrect.Bottom > ClientSize.Height)

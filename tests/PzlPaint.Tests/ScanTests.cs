@@ -91,13 +91,15 @@ namespace PzlPaint.Tests
             Assert.InRange(form.ResImage.GetPixel(20, 20).R, (byte)200, (byte)255);
         }
 
-        static int[,] Scan(string file)
+        static int[,] Scan(string file, Action<ScanPictureBox> frame = null)
         {
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", file);
             var form = new NewScanForm(new Size(10, 10));
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", null);
             using (Program.AnswerDialogs())
                 Program.Call(form, "OnClickPreview", form, EventArgs.Empty);
+            if (frame != null)
+                frame(Program.Field<ScanPictureBox>(form, "pctbox"));
             typeof(NewScanForm).GetField("recnum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
             var e = new DoWorkEventArgs(null);
             Program.Call(form, "OnRunWork", form, e);
@@ -112,6 +114,23 @@ namespace PzlPaint.Tests
         public void ScannerReadsTheGridAndTheNumbersInItsCells()
         {
             Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, Scan(Page(3, 2, 100, 0, 0, 0, 0, 7, 2, 1, 25)));
+        }
+
+        [Fact]
+        public void DraggingTheFrameOutPastTheImageEdgeKeepsItOnThePage()
+        {
+            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, Scan(Page(3, 2, 100, 0, 0, 0, 0, 7, 2, 1, 25), box =>
+            {
+                box.FindForm().Show();
+                // The top left handle, dragged 30 pixels out each way and released.
+                Program.Call(box, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+                box.Capture = true;
+                Program.Call(box, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, -29, -29, 0));
+                box.Capture = false;
+                Program.Call(box, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, -29, -29, 0));
+                box.FindForm().Hide();
+                Assert.Equal(new Rectangle(Point.Empty, box.Image.Size), box.SelectionRect);
+            }));
         }
 
         [Fact]
