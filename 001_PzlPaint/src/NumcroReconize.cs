@@ -136,7 +136,7 @@ namespace PzlPaint
                         break;
                     case 1:
                         x0 = gh - 1;
-                        x1 = mmy;
+                        x1 = gh - 1 - mmy;
                         step = -1;
                         break;
                     case 2:
@@ -146,7 +146,7 @@ namespace PzlPaint
                         break;
                     case 3:
                         x0 = gw - 1;
-                        x1 = mmx;
+                        x1 = gw - 1 - mmx;
                         step = -1;
                         break;
                     default:
@@ -322,6 +322,8 @@ namespace PzlPaint
                         // norm.
                         int pix = Blur(ref tbs);
                         int num = Compare(tbs, pix);
+                        if (num < 0)
+                            continue;
 
                         lstrc.Add(new RecNum { left = nrc.left, num = num });
                     }
