@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using PzlPaint;
 using PzlPaint.SubForm;
@@ -60,13 +62,44 @@ namespace PzlPaint.Tests
             Assert.InRange(form.ResImage.Width, 399, 406);
         }
 
-        static int[,] Scan(string file)
+        [Fact]
+        public void NewImageFormReadsAGreyPageWhosePaletteRunsFromWhite()
+        {
+            string png = Page(10, 8, 40, 2f, 0), file = png + ".bmp";
+            using (var page = new Bitmap(png))
+            using (var bmp = new Bitmap(page.Width, page.Height, PixelFormat.Format8bppIndexed))
+            {
+                ColorPalette palette = bmp.Palette;
+                for (int k = 0; k < 256; k++)
+                    palette.Entries[k] = Color.FromArgb(255 - k, 255 - k, 255 - k);
+                bmp.Palette = palette;
+                BitmapData bd = bmp.LockBits(new Rectangle(Point.Empty, bmp.Size), ImageLockMode.WriteOnly, bmp.PixelFormat);
+                for (int y = 0; y < bmp.Height; y++)
+                    for (int x = 0; x < bmp.Width; x++)
+                        Marshal.WriteByte(bd.Scan0, y * bd.Stride + x, (byte)(255 - page.GetPixel(x, y).G));
+                bmp.UnlockBits(bd);
+                bmp.Save(file, ImageFormat.Bmp);
+            }
+            var form = new NewImageForm();
+            Program.Field<TextBox>(form, "txtFile").Text = file;
+            using (Program.AnswerDialogs())
+                Program.Call(form, "OnClickOK", form, EventArgs.Empty);
+            File.Delete(png);
+            File.Delete(file);
+
+            Assert.Equal(new Size(10, 8), form.SquareSize);
+            Assert.InRange(form.ResImage.GetPixel(20, 20).R, (byte)200, (byte)255);
+        }
+
+        static int[,] Scan(string file, Action<ScanPictureBox> frame = null)
         {
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", file);
             var form = new NewScanForm(new Size(10, 10));
             Environment.SetEnvironmentVariable("PZLPAINT_SCANNER_IMAGE", null);
             using (Program.AnswerDialogs())
                 Program.Call(form, "OnClickPreview", form, EventArgs.Empty);
+            if (frame != null)
+                frame(Program.Field<ScanPictureBox>(form, "pctbox"));
             typeof(NewScanForm).GetField("recnum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, true);
             var e = new DoWorkEventArgs(null);
             Program.Call(form, "OnRunWork", form, e);
@@ -81,6 +114,23 @@ namespace PzlPaint.Tests
         public void ScannerReadsTheGridAndTheNumbersInItsCells()
         {
             Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, Scan(Page(3, 2, 100, 0, 0, 0, 0, 7, 2, 1, 25)));
+        }
+
+        [Fact]
+        public void DraggingTheFrameOutPastTheImageEdgeKeepsItOnThePage()
+        {
+            Assert.Equal(new[,] { { 7, -1 }, { -1, -1 }, { -1, 25 } }, Scan(Page(3, 2, 100, 0, 0, 0, 0, 7, 2, 1, 25), box =>
+            {
+                box.FindForm().Show();
+                // The top left handle, dragged 30 pixels out each way and released.
+                Program.Call(box, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+                box.Capture = true;
+                Program.Call(box, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, -29, -29, 0));
+                box.Capture = false;
+                Program.Call(box, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, -29, -29, 0));
+                box.FindForm().Hide();
+                Assert.Equal(new Rectangle(Point.Empty, box.Image.Size), box.SelectionRect);
+            }));
         }
 
         [Fact]
