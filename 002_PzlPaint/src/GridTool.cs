@@ -169,17 +169,17 @@ namespace PzlPaint
             }
             else if (c == '◢' || c == '◣' || c == '◤' || c == '◥')
             {
-                // All four triangles are reduced to '◢' with an extra offset. A negative result is
-                // wrapped into 0–359.
-                int deg = (int)rotate;
+                // All four triangles are reduced to '◢' turned by an extra offset. A result of 360
+                // or more is wrapped into 0–359.
+                int deg = (int)rotate * 90;
                 if (c == '◣')
-                    deg -= 90;
+                    deg += 90;
                 else if (c == '◤')
-                    deg -= 180;
+                    deg += 180;
                 else if (c == '◥')
-                    deg -= 270;
-                if (deg < 0)
-                    deg += 360;
+                    deg += 270;
+                if (deg >= 360)
+                    deg -= 360;
 
                 PointF[] pts = new PointF[3];
 
@@ -256,7 +256,7 @@ namespace PzlPaint
                     cy = rc.Y;
                 }
                 using (SolidBrush brush = new SolidBrush(color))
-                    g.FillPie(brush, cx, cy, rc.Width, rc.Height, (int)rotate - 270.0f, 180.0f);
+                    g.FillPie(brush, cx, cy, rc.Width, rc.Height, (int)rotate * 90 - 270.0f, 180.0f);
             }
             else                // 文字
             {
@@ -286,6 +286,7 @@ namespace PzlPaint
                 // The transform must be reset or it would apply to everything the caller draws
                 // next.
                 g.ResetTransform();
+                ma.Dispose();
             }
         }
 

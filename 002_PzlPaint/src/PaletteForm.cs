@@ -137,8 +137,11 @@ namespace PzlPaint
                 tb.Text = string.Empty;
             }
             tb.Bounds = drct;
-            // The font is two pixels shorter than the cell so the glyph fits the box.
+            // The font is two pixels shorter than the cell so the glyph fits the box. The box's
+            // previous font is disposed unless it is still the one it takes from the page.
+            Font oldfont = tb.Font;
             tb.Font = new Font(Program.BasicFontName, rf.Height - 2, GraphicsUnit.Pixel);
+            if (oldfont != tp.Font) oldfont.Dispose();
 
             tb.Visible = true;
             tb.Focus();
@@ -215,6 +218,8 @@ namespace PzlPaint
                 // the fixed pages.
                 if (tabChar.SelectedTab == tabCustom1 || tabChar.SelectedTab == tabCustom2)
                 {
+                    // While a column key waits for its row key, no cell is selected.
+                    if (selpos.Y < 0) return;
                     if (tabChar.SelectedTab == tabCustom2)
                     {
                         customchars[1][selpos.X, selpos.Y] = c;
@@ -481,7 +486,7 @@ namespace PzlPaint
                 else
                 {
                     k = char.ToUpper(k);
-                    if (k >= 'A' && k <= 'F')
+                    if (!press_first && k >= 'A' && k <= 'F')
                     {
                         v = 0x0A + k - 'A';
                     }
