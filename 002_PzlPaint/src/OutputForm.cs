@@ -391,6 +391,12 @@ namespace PzlPaint
 		private void OnCompOutPicture(object sender, RunWorkerCompletedEventArgs e)
 		{
 			ResetControl();
+			// A failed or cancelled save leaves the dialog open.
+			if (e.Error != null)
+				MessageBox.Show(d.savename + Environment.NewLine + e.Error.Message,
+					PzlPaint.Common.Properties.Resources.str_Notice,MessageBoxButtons.OK,MessageBoxIcon.Warning);
+			if (e.Error != null || e.Cancelled)
+				return;
 			DialogResult = DialogResult.OK;
 			Close();
 		}
@@ -400,7 +406,6 @@ namespace PzlPaint
 			ResetControl();
 			if (w != null && w.IsBusy) {
 				w.CancelAsync();
-				w = null;
 				return;
 			}
 			DialogResult = DialogResult.Cancel;
@@ -497,6 +502,7 @@ namespace PzlPaint
 					// そしてセル
 					for (int y = beginy; y <= endy; y++)
 					{
+						e.Cancel = w.CancellationPending;
 						if (e.Cancel) break;
 						w.ReportProgress(prog++ * 1000 / gy);
 						// This shifts the first cell up by the part already drawn in the previous
@@ -543,6 +549,8 @@ namespace PzlPaint
 				// 複数ページのとき
 				UniteAndSaveImage(bmps,unit_x,unit_y,allw,allh,imgformat,e);
 			}
+			foreach (Bitmap b in bmps)
+				b.Dispose();
 		}
 		/// <summary>
 		/// Joins the tiles and writes the picture through WPF's encoders. This is a method of its own
@@ -585,6 +593,7 @@ namespace PzlPaint
 
 			for (int y = 0; y < unit_y; y++)
 				for (int x = 0; x < unit_x; x++) {
+					e.Cancel = w.CancellationPending;
 					if (e.Cancel) return;
 					w.ReportProgress(now_pg * 1000 / all_pg);
 					now_pg++;
@@ -748,6 +757,7 @@ namespace PzlPaint
 					g.DrawString(string.Format("x={0},y={1}",page_x + 1,page_y + 1),
 						guide_font,Brushes.LightCyan,
 						new PointF(rc_.Left,rc_.Top - fh));
+					guide_font.Dispose();
 					Pen p = new Pen(Brushes.LightCyan,thick / 2.0f);
 					g.DrawRectangle(p,rc_);
 					p.Dispose();
@@ -793,6 +803,9 @@ namespace PzlPaint
 				}
 			}
 			g.Dispose();
+			font.Dispose();
+			if (nfont != null)
+				nfont.Dispose();
 			e.Graphics.DrawImage(page,0,0,page.Width * 100.0f / dpi_x,page.Height * 100.0f / dpi_y);
 			page.Dispose();
 			// PrintPage runs once per page. Pages go left to right, then down, and page_x/page_y
@@ -1024,8 +1037,8 @@ namespace PzlPaint
 						crc.Width ++;  // 中央値の処理をしているので…
 						g.DrawString(ns,nfont,cb,crc,sf);
 					}
-					cb.Dispose();
 				}
+				cb.Dispose();
 			}
 			//  線や座標記号などの特殊な周りの表示は別処理
 			if (g_ != null) {
@@ -1074,7 +1087,7 @@ namespace PzlPaint
 							if (x == 0 || y == 0 || x == pg.Size.Width || y == pg.Size.Height)
 								big = true;
 						}
-						if (d.twice_block) if (y % d.grids == 0) big = true;
+						if (d.twice_block) if (x % d.grids == 0 || y % d.grids == 0) big = true;
 						float t = thick;
 						if (big) t *= 2;
 						// 真ん中に点

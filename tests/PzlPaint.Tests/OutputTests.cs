@@ -42,6 +42,55 @@ namespace PzlPaint.Tests
                 return new Bitmap(b);
         }
 
+        // Runs the image output, fit to the given size, on its worker wired as OnClickOK wires it;
+        // cancel presses Cancel while it runs. Returns the dialog's result and the worker's error
+        // once it ends.
+        static DialogResult RunOutput(string file, decimal edge, bool cancel, out System.Exception error)
+        {
+            System.Exception err = null;
+            using (Program.AnswerDialogs())
+            using (var f = Dialog(false, 40, false))
+            {
+                Program.Field<RadioButton>(f, "rdoFitImage").Checked = true;
+                Program.Field<NumericUpDown>(f, "numImgPx").Value = edge;
+                Program.Call(f, "UpdateOutputData");
+                object d = typeof(OutputForm).GetField("d", Any).GetValue(null);
+                d.GetType().GetField("savename").SetValue(d, file);
+                var w = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+                w.DoWork += (s, e) => Program.Call(f, "OnWorkOutPicture", s, e);
+                w.ProgressChanged += (s, e) => Program.Call(f, "OnOutPicturePGChanged", s, e);
+                w.RunWorkerCompleted += (s, e) => { err = e.Error; Program.Call(f, "OnCompOutPicture", s, e); };
+                typeof(OutputForm).GetField("w", Any).SetValue(f, w);
+                w.RunWorkerAsync();
+                if (cancel)
+                    Program.Call(f, "OnClickCancel", null, null);
+                for (int i = 0; i < 3000 && w.IsBusy; i++) {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                error = err;
+                return f.DialogResult;
+            }
+        }
+
+        [Fact]
+        public void CancellingAnImageOutputWritesNoFileAndKeepsTheDialog()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "pzlpaint-cancel-test.png");
+            File.Delete(file);
+            System.Exception error;
+            Assert.NotEqual(DialogResult.OK, RunOutput(file, 4800, true, out error));
+            Assert.Null(error);
+            Assert.False(File.Exists(file));
+        }
+
+        [Fact]
+        public void AnImageThatCannotBeSavedIsNoSuccess()
+        {
+            System.Exception error;
+            Assert.NotEqual(DialogResult.OK, RunOutput(Path.Combine(Path.GetTempPath(), "no-such-folder", "out.png"), 120, false, out error));
+        }
+
         static int RedPixels(Bitmap b)
         {
             int n = 0;
