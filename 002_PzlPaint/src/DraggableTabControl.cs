@@ -89,9 +89,11 @@ namespace PzlPaint
                 if(dx > SystemInformation.DragSize.Width || 
                     dy > SystemInformation.DragSize.Height)
                 {
-                    // DoDragDrop blocks until the drop ends, so the mouse-up that would clear
-                    // selpage may be consumed by the drag loop; OnDragDrop clears it too.
+                    // DoDragDrop blocks until the drag ends, so the mouse-up that would clear
+                    // selpage may be consumed by the drag loop; it is cleared once DoDragDrop
+                    // returns, however the drag ended.
                     DoDragDrop(selpage, DragDropEffects.All);
+                    selpage = null;
                 }
             }
         }
