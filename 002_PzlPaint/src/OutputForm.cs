@@ -391,7 +391,7 @@ namespace PzlPaint
 		private void OnCompOutPicture(object sender, RunWorkerCompletedEventArgs e)
 		{
 			ResetControl();
-			// A failed or cancelled save leaves the dialog open.
+			// A failed or cancelled save is no success: the dialog is neither given OK nor closed here.
 			if (e.Error != null)
 				MessageBox.Show(d.savename + Environment.NewLine + e.Error.Message,
 					PzlPaint.Common.Properties.Resources.str_Notice,MessageBoxButtons.OK,MessageBoxIcon.Warning);
