@@ -406,6 +406,7 @@ namespace PzlPaint
 			ResetControl();
 			if (w != null && w.IsBusy) {
 				w.CancelAsync();
+				w = null;
 				return;
 			}
 			DialogResult = DialogResult.Cancel;
@@ -432,6 +433,8 @@ namespace PzlPaint
 
 		private void OnWorkOutPicture(object sender, DoWorkEventArgs e)
 		{
+			// The worker is its own: Cancel clears the field w while this run is still stopping.
+			BackgroundWorker w = (BackgroundWorker)sender;
 			int thick = d.thick_px;
 			int unit_x,unit_y;
 			int gx = grids.GetLength(0);
@@ -547,7 +550,7 @@ namespace PzlPaint
 				bmps[0,0].Save(d.savename,imgformat);
 			}else {
 				// 複数ページのとき
-				UniteAndSaveImage(bmps,unit_x,unit_y,allw,allh,imgformat,e);
+				UniteAndSaveImage(w,bmps,unit_x,unit_y,allw,allh,imgformat,e);
 			}
 			foreach (Bitmap b in bmps)
 				b.Dispose();
@@ -556,7 +559,7 @@ namespace PzlPaint
 		/// Joins the tiles and writes the picture through WPF's encoders. This is a method of its own
 		/// because Mono has no PresentationCore and cannot compile a method that names its types.
 		/// </summary>
-		private void UniteAndSaveImage(Bitmap[,] bmps,int unit_x,int unit_y,int allw,int allh,
+		private void UniteAndSaveImage(BackgroundWorker w,Bitmap[,] bmps,int unit_x,int unit_y,int allw,int allh,
 			System.Drawing.Imaging.ImageFormat imgformat,DoWorkEventArgs e)
 		{
 			w.ReportProgress(0,PzlPaint.Properties.Resources.str_UniteImage);

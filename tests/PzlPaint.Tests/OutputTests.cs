@@ -35,8 +35,7 @@ namespace PzlPaint.Tests
             {
                 object d = typeof(OutputForm).GetField("d", Any).GetValue(null);
                 d.GetType().GetField("savename").SetValue(d, file);
-                typeof(OutputForm).GetField("w", Any).SetValue(f, new BackgroundWorker { WorkerReportsProgress = true });
-                Program.Call(f, "OnWorkOutPicture", null, new DoWorkEventArgs(null));
+                Program.Call(f, "OnWorkOutPicture", new BackgroundWorker { WorkerReportsProgress = true }, new DoWorkEventArgs(null));
             }
             using (var b = new Bitmap(file))
                 return new Bitmap(b);
