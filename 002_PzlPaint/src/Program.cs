@@ -28,10 +28,12 @@ namespace PzlPaint
         }
 
         /// <summary>
-        /// Receives every UI-thread exception routed by Application.ThreadException.
+        /// Receives every UI-thread exception routed by Application.ThreadException and shows its
+        /// message.
         /// </summary>
         private static void OnThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
+            MessageBox.Show(e.Exception.Message, PzlPaint.Common.Properties.Resources.str_Notice, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -46,6 +47,23 @@ namespace PzlPaint.Tests
             {
                 main.Dispose();
             }
+        }
+
+        [Fact]
+        public void AnExceptionOnTheUIThreadIsShown()
+        {
+            bool shown = false;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                    if (f.GetType().DeclaringType == typeof(MessageBox)) { shown = true; f.Close(); }
+            };
+            timer.Start();
+            typeof(MainForm).Assembly.GetType("PzlPaint.Program").GetMethod("OnThreadException", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { null, new System.Threading.ThreadExceptionEventArgs(new IOException("disk full")) });
+            timer.Dispose();
+            Assert.True(shown);
         }
     }
 }
