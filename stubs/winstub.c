@@ -11,9 +11,8 @@
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
-#include <sys/mman.h>
 
-typedef int (*HOOKPROC)(void *hdlg, int msg, int wParam, int lParam);
+typedef int (*HOOKPROC)(void *hdlg, int msg, intptr_t wParam, intptr_t lParam);
 
 /* Mirrors FileDialogEx.OPENFILENAME as the managed side marshals it. */
 typedef struct {
@@ -44,18 +43,11 @@ static int file_dialog(OPENFILENAME *ofn)
 	ofn->lpfnHook(0, WM_INITDIALOG, 0, 0);
 	const char *type = getenv("PZLPAINT_OPEN_TYPE");
 	if (type && *type) {
-		/* The user picks the file type. The hook's lParam is an int, so the notification
-		   must sit at an address an int holds. */
+		/* The user picks the file type. As in Windows, lParam is pointer-sized and points to
+		   the notification wherever it lies, here on the stack. */
+		OFNOTIFY nt = { { 0, 0, CDN_TYPECHANGE }, ofn, 0 };
 		ofn->nFilterIndex = atoi(type);
-		OFNOTIFY *nt = mmap((void *)0x10000000, sizeof(OFNOTIFY), PROT_READ | PROT_WRITE,
-				MAP_PRIVATE | MAP_ANONYMOUS, -1, 0);
-		if (nt != MAP_FAILED && (intptr_t)(int)(intptr_t)nt == (intptr_t)nt) {
-			nt->hdr.code = CDN_TYPECHANGE;
-			nt->lpOFN = ofn;
-			ofn->lpfnHook(0, WM_NOTIFY, 0, (int)(intptr_t)nt);
-		}
-		if (nt != MAP_FAILED)
-			munmap(nt, sizeof(OFNOTIFY));
+		ofn->lpfnHook(0, WM_NOTIFY, 0, (intptr_t)&nt);
 	}
 	return 1;
 }

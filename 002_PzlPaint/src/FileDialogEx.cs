@@ -18,7 +18,7 @@ namespace PzlPaint
 		/// Signature shared by the hook passed in OPENFILENAME and the dialog procedure installed
 		/// on the outer dialog window.
 		/// </summary>
-		private delegate int DialogProcDelegate(IntPtr hdlg, int msg, int wParam, int lParam);
+		private delegate int DialogProcDelegate(IntPtr hdlg, int msg, IntPtr wParam, IntPtr lParam);
 		public delegate void FilterIndexChangedHandler(int index);
 
 		private const int OFN_ENABLEHOOK		= 0x00000020;
@@ -124,7 +124,7 @@ namespace PzlPaint
 
 		[DllImport("user32.dll")] 
 		private static extern IntPtr CallWindowProc (IntPtr lpPrevWndFunc, 
-			IntPtr hWnd, int Msg, int wParam, int lParam);
+			IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
 
 		[DllImport("user32.dll")]
 		private static extern bool GetWindowRect(IntPtr hWnd, ref RECT lpRect);
@@ -186,7 +186,7 @@ namespace PzlPaint
 		/// Replacement procedure for the outer dialog. It stretches the hosted control to the full
 		/// client width on every resize, then forwards every message to the procedure it replaced.
 		/// </summary>
-		private int DlgProc(IntPtr hdlg, int msg, int wParam, int lParam) {
+		private int DlgProc(IntPtr hdlg, int msg, IntPtr wParam, IntPtr lParam) {
 			switch(msg) {
 				case WM_SIZE:
 					if (subcontrol != null) {
@@ -206,7 +206,7 @@ namespace PzlPaint
 		/// With OFN_EXPLORER the hook gets messages for a child dialog, so the visible window is
 		/// reached through GetParent. Returning 0 leaves default processing in place.
 		/// </summary>
-		private int HookProc(IntPtr hdlg, int msg, int wParam, int lParam) {
+		private int HookProc(IntPtr hdlg, int msg, IntPtr wParam, IntPtr lParam) {
 			switch(msg) {
 				case WM_INITDIALOG: {
 					RECT	rect = new RECT(), crect = new RECT();
@@ -246,7 +246,7 @@ namespace PzlPaint
 					}
 					break;
 				case WM_NOTIFY: {
-					OFNOTIFY ofnotify = (OFNOTIFY) Marshal.PtrToStructure(new IntPtr(lParam), typeof(OFNOTIFY));
+					OFNOTIFY ofnotify = (OFNOTIFY) Marshal.PtrToStructure(lParam, typeof(OFNOTIFY));
 					if (ofnotify.hdr.Code == CDN_FILEOK) {
 						if (fileOkHandler != null) {
 							CancelEventArgs	e = new CancelEventArgs(false);

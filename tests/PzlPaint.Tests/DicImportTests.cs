@@ -30,5 +30,26 @@ namespace PzlPaint.Tests
             Assert.Equal("dog", dic.SQLite.ExecScalar("select hint from dic" + id + " where word = 'イヌ'"));
             dic.DeleteDictionary("imported");
         }
+
+        [Fact]
+        public void TheFileTypePickedInTheOpenDialogIsReported()
+        {
+            // As DictEditForm.OnClickAddDic shows it; the stand-in's user picks comma-separated.
+            int index = 0;
+            var dialog = new FileDialogEx(true);
+            dialog.OnFilterIndexChanged += delegate(int n) { index = n; };
+            Environment.SetEnvironmentVariable("PZLPAINT_OPEN_FILE", "words.csv");
+            Environment.SetEnvironmentVariable("PZLPAINT_OPEN_TYPE", "2");
+            try
+            {
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog(new Form()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PZLPAINT_OPEN_FILE", null);
+                Environment.SetEnvironmentVariable("PZLPAINT_OPEN_TYPE", null);
+            }
+            Assert.Equal(2, index);
+        }
     }
 }
