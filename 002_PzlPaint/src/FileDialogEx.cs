@@ -36,7 +36,8 @@ namespace PzlPaint
 		private const int WM_NOTIFY				= 0x004E;
 		private const int WM_SIZE				= 0x0005;
 
-		private const int DWL_DLGPROC			= 4;
+		// Follows the pointer-sized message result at index 0: 4 in a 32-bit process, 8 in a 64-bit one.
+		private static readonly int DWL_DLGPROC	= IntPtr.Size;
 
 		private const int CDN_FILEOK			= -606;
 		private const int CDN_HELP				= -605;
