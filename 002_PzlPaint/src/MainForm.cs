@@ -850,9 +850,9 @@ namespace PzlPaint
                         uint size = br.ReadUInt32();
                         if (size > fstream.Length - fstream.Position)
                             throw new Exception(PzlPaint.Properties.Resources.str_NotPzlFile);
+                        // The image reads its stream for as long as it lives, so the stream stays open.
                         MemoryStream mstr = new MemoryStream(br.ReadBytes((int)size));
                         Image img = Image.FromStream(mstr);
-                        mstr.Close();
                         pg.TraceImages.Add(new TraceImage(img, pt));
                     }
 
