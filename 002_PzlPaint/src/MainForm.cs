@@ -329,7 +329,10 @@ namespace PzlPaint
         {
             base.OnClosing(e);
             if (CheckDirtyFile())
+            {
                 e.Cancel = true;
+                return;
+            }
 
             // ウィンドウ状態保存
             string settingfile = this.SettingPath;
