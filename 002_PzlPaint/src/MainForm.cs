@@ -560,6 +560,7 @@ namespace PzlPaint
             BackgroundWorker worker = (BackgroundWorker)sender;
             ProgressForm pform = (ProgressForm)e.Argument;
             string filename = (string)pform.Tag;
+            pform.Tag = false;  // a cancelled save returns before the result is set below
 
             bool bundocheck = true;
             bool blosave = false;
@@ -608,7 +609,7 @@ namespace PzlPaint
                     bw.Write(0);       // ダミー       数字保存
                     for (int y = 0; y < pg.AllSize.Height; y++)
                     {
-                        if (e.Cancel)
+                        if (worker.CancellationPending)
                             return;
 
                         for (int x = 0; x < pg.AllSize.Width; x++)
@@ -648,7 +649,7 @@ namespace PzlPaint
                             bw.Write(list.Count);  // 数字データ数
                             foreach (var d in list)
                             {
-                                if (e.Cancel)
+                                if (worker.CancellationPending)
                                     return;
 
                                 if (d is StampGridData)
