@@ -682,7 +682,7 @@ namespace PzlPaint
                                     // タイプ LinePos(f字⇔2) サイズ StartPos EndPos 色
                                     var sdat = (LineGridData)d;
                                     bw.Write((byte)3);
-                                    bw.Write((ushort)5);
+                                    bw.Write((ushort)9);
 
                                     WriteLinePos(bw, sdat.spt);
                                     WriteLinePos(bw, sdat.ept);
