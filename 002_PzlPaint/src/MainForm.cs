@@ -1455,7 +1455,7 @@ namespace PzlPaint
                         break;
                 }
             }
-            else if ((e.Modifiers & (Keys.Shift | Keys.Control)) != 0)
+            else if (e.Modifiers == (Keys.Shift | Keys.Control))
             {
                 switch (e.KeyCode)
                 {
@@ -1475,7 +1475,7 @@ namespace PzlPaint
                         break;
                 }
             }
-            else if ((e.Modifiers & (Keys.Control | Keys.Alt)) != 0)
+            else if (e.Modifiers == (Keys.Control | Keys.Alt))
             {
                 switch (e.KeyCode)
                 {
