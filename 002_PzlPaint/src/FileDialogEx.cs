@@ -370,7 +370,8 @@ namespace PzlPaint
 			// Explorer-style dialog while hooked.
 			opfn.Flags					= OFN_EXPLORER | OFN_HIDEREADONLY | OFN_ENABLEHOOK | OFN_NOTESTFILECREATE;
 			if (mustexist) {
-				opfn.Flags |= OFN_PATHMUSTEXIST;
+				// For a save dialog only the folder must exist; the file is the one to create.
+				opfn.Flags |= openfile ? OFN_FILEMUSTEXIST : OFN_PATHMUSTEXIST;
 			}
 			if (overwriteprompt) {
 				opfn.Flags |= OFN_OVERWRITEPROMPT;
