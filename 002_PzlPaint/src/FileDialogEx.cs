@@ -222,9 +222,10 @@ namespace PzlPaint
 						SetParent(subcontrol.Handle, parent);
 						subcontrol.Show();
 					}
-					Rectangle bounds = parentform.Bounds;
-					// Centres the dialog on the owner form. For example, an owner spanning
-					// 100..900 and a 500-wide dialog give left = (900 + 100 - 500) / 2 = 250.
+					Rectangle bounds = parentform != null ? parentform.Bounds : Screen.PrimaryScreen.WorkingArea;
+					// Centres the dialog on the owner form, or on the screen without one. For
+					// example, an owner spanning 100..900 and a 500-wide dialog give
+					// left = (900 + 100 - 500) / 2 = 250.
 					int left = (bounds.Right + bounds.Left - (rect.right - rect.left)) / 2;
 					int top = (bounds.Bottom + bounds.Top - (rect.bottom - rect.top)) / 2;
 					MoveWindow(parent, left, top, rect.right - rect.left, rect.bottom - rect.top, true);
@@ -341,8 +342,8 @@ namespace PzlPaint
 		}
 
 		/// <summary>
-		/// Form.ActiveForm is null when no form of the application is active, and ShowDialog(Form)
-		/// then fails on parent.Handle.
+		/// Form.ActiveForm is null when no form of the application is active; the dialog then has
+		/// no owner and is centred on the screen.
 		/// </summary>
 		public DialogResult ShowDialog() {
 			return ShowDialog(Form.ActiveForm);
@@ -365,7 +366,7 @@ namespace PzlPaint
 			opfn.lpstrFileTitle			= null;
 			opfn.nMaxFileTitle			= 0;
 			opfn.lpstrDefExt			= defaultext;
-			opfn.hwndOwner				= parent.Handle;
+			opfn.hwndOwner				= parent != null ? parent.Handle : IntPtr.Zero;
 			// OFN_ENABLEHOOK is always set so HookProc runs, and OFN_EXPLORER keeps the
 			// Explorer-style dialog while hooked.
 			opfn.Flags					= OFN_EXPLORER | OFN_HIDEREADONLY | OFN_ENABLEHOOK | OFN_NOTESTFILECREATE;
