@@ -86,7 +86,7 @@ int PathCompactPathEx(char *out, const char *path, int cchMax, int flags)
 intptr_t SendMessage(void *hwnd, unsigned msg, intptr_t wParam, intptr_t lParam) { return 0; }
 int SetWindowLong(void *hwnd, int index, int value) { return 0; }
 intptr_t SetWindowLongPtr(void *hwnd, int index, intptr_t value) { return 0; }
-intptr_t CallWindowProc(void *proc, void *hwnd, int msg, int wParam, int lParam) { return 0; }
+intptr_t CallWindowProc(void *proc, void *hwnd, int msg, intptr_t wParam, intptr_t lParam) { return 0; }
 int GetWindowRect(void *hwnd, void *rect) { return 0; }
 int GetClientRect(void *hwnd, void *rect) { return 0; }
 int MoveWindow(void *hwnd, int x, int y, int w, int h, int repaint) { return 0; }
