@@ -18,7 +18,7 @@ namespace PzlPaint
 		/// Signature shared by the hook passed in OPENFILENAME and the dialog procedure installed
 		/// on the outer dialog window.
 		/// </summary>
-		private delegate int DialogProcDelegate(IntPtr hdlg, int msg, int wParam, int lParam);
+		private delegate int DialogProcDelegate(IntPtr hdlg, int msg, IntPtr wParam, IntPtr lParam);
 		public delegate void FilterIndexChangedHandler(int index);
 
 		private const int OFN_ENABLEHOOK		= 0x00000020;
@@ -36,7 +36,8 @@ namespace PzlPaint
 		private const int WM_NOTIFY				= 0x004E;
 		private const int WM_SIZE				= 0x0005;
 
-		private const int DWL_DLGPROC			= 4;
+		// Follows the pointer-sized message result at index 0: 4 in a 32-bit process, 8 in a 64-bit one.
+		private static readonly int DWL_DLGPROC	= IntPtr.Size;
 
 		private const int CDN_FILEOK			= -606;
 		private const int CDN_HELP				= -605;
@@ -124,7 +125,7 @@ namespace PzlPaint
 
 		[DllImport("user32.dll")] 
 		private static extern IntPtr CallWindowProc (IntPtr lpPrevWndFunc, 
-			IntPtr hWnd, int Msg, int wParam, int lParam);
+			IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
 
 		[DllImport("user32.dll")]
 		private static extern bool GetWindowRect(IntPtr hWnd, ref RECT lpRect);
@@ -186,7 +187,7 @@ namespace PzlPaint
 		/// Replacement procedure for the outer dialog. It stretches the hosted control to the full
 		/// client width on every resize, then forwards every message to the procedure it replaced.
 		/// </summary>
-		private int DlgProc(IntPtr hdlg, int msg, int wParam, int lParam) {
+		private int DlgProc(IntPtr hdlg, int msg, IntPtr wParam, IntPtr lParam) {
 			switch(msg) {
 				case WM_SIZE:
 					if (subcontrol != null) {
@@ -206,7 +207,7 @@ namespace PzlPaint
 		/// With OFN_EXPLORER the hook gets messages for a child dialog, so the visible window is
 		/// reached through GetParent. Returning 0 leaves default processing in place.
 		/// </summary>
-		private int HookProc(IntPtr hdlg, int msg, int wParam, int lParam) {
+		private int HookProc(IntPtr hdlg, int msg, IntPtr wParam, IntPtr lParam) {
 			switch(msg) {
 				case WM_INITDIALOG: {
 					RECT	rect = new RECT(), crect = new RECT();
@@ -221,9 +222,10 @@ namespace PzlPaint
 						SetParent(subcontrol.Handle, parent);
 						subcontrol.Show();
 					}
-					Rectangle bounds = parentform.Bounds;
-					// Centres the dialog on the owner form. For example, an owner spanning
-					// 100..900 and a 500-wide dialog give left = (900 + 100 - 500) / 2 = 250.
+					Rectangle bounds = parentform != null ? parentform.Bounds : Screen.PrimaryScreen.WorkingArea;
+					// Centres the dialog on the owner form, or on the screen without one. For
+					// example, an owner spanning 100..900 and a 500-wide dialog give
+					// left = (900 + 100 - 500) / 2 = 250.
 					int left = (bounds.Right + bounds.Left - (rect.right - rect.left)) / 2;
 					int top = (bounds.Bottom + bounds.Top - (rect.bottom - rect.top)) / 2;
 					MoveWindow(parent, left, top, rect.right - rect.left, rect.bottom - rect.top, true);
@@ -246,7 +248,7 @@ namespace PzlPaint
 					}
 					break;
 				case WM_NOTIFY: {
-					OFNOTIFY ofnotify = (OFNOTIFY) Marshal.PtrToStructure(new IntPtr(lParam), typeof(OFNOTIFY));
+					OFNOTIFY ofnotify = (OFNOTIFY) Marshal.PtrToStructure(lParam, typeof(OFNOTIFY));
 					if (ofnotify.hdr.Code == CDN_FILEOK) {
 						if (fileOkHandler != null) {
 							CancelEventArgs	e = new CancelEventArgs(false);
@@ -340,8 +342,8 @@ namespace PzlPaint
 		}
 
 		/// <summary>
-		/// Form.ActiveForm is null when no form of the application is active, and ShowDialog(Form)
-		/// then fails on parent.Handle.
+		/// Form.ActiveForm is null when no form of the application is active; the dialog then has
+		/// no owner and is centred on the screen.
 		/// </summary>
 		public DialogResult ShowDialog() {
 			return ShowDialog(Form.ActiveForm);
@@ -364,12 +366,13 @@ namespace PzlPaint
 			opfn.lpstrFileTitle			= null;
 			opfn.nMaxFileTitle			= 0;
 			opfn.lpstrDefExt			= defaultext;
-			opfn.hwndOwner				= parent.Handle;
+			opfn.hwndOwner				= parent != null ? parent.Handle : IntPtr.Zero;
 			// OFN_ENABLEHOOK is always set so HookProc runs, and OFN_EXPLORER keeps the
 			// Explorer-style dialog while hooked.
 			opfn.Flags					= OFN_EXPLORER | OFN_HIDEREADONLY | OFN_ENABLEHOOK | OFN_NOTESTFILECREATE;
 			if (mustexist) {
-				opfn.Flags |= OFN_PATHMUSTEXIST;
+				// For a save dialog only the folder must exist; the file is the one to create.
+				opfn.Flags |= openfile ? OFN_FILEMUSTEXIST : OFN_PATHMUSTEXIST;
 			}
 			if (overwriteprompt) {
 				opfn.Flags |= OFN_OVERWRITEPROMPT;

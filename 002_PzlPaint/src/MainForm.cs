@@ -329,7 +329,10 @@ namespace PzlPaint
         {
             base.OnClosing(e);
             if (CheckDirtyFile())
+            {
                 e.Cancel = true;
+                return;
+            }
 
             // ウィンドウ状態保存
             string settingfile = this.SettingPath;
@@ -557,6 +560,7 @@ namespace PzlPaint
             BackgroundWorker worker = (BackgroundWorker)sender;
             ProgressForm pform = (ProgressForm)e.Argument;
             string filename = (string)pform.Tag;
+            pform.Tag = false;  // a cancelled save returns before the result is set below
 
             bool bundocheck = true;
             bool blosave = false;
@@ -605,7 +609,7 @@ namespace PzlPaint
                     bw.Write(0);       // ダミー       数字保存
                     for (int y = 0; y < pg.AllSize.Height; y++)
                     {
-                        if (e.Cancel)
+                        if (worker.CancellationPending)
                             return;
 
                         for (int x = 0; x < pg.AllSize.Width; x++)
@@ -645,7 +649,7 @@ namespace PzlPaint
                             bw.Write(list.Count);  // 数字データ数
                             foreach (var d in list)
                             {
-                                if (e.Cancel)
+                                if (worker.CancellationPending)
                                     return;
 
                                 if (d is StampGridData)
@@ -678,7 +682,7 @@ namespace PzlPaint
                                     // タイプ LinePos(f字⇔2) サイズ StartPos EndPos 色
                                     var sdat = (LineGridData)d;
                                     bw.Write((byte)3);
-                                    bw.Write((ushort)5);
+                                    bw.Write((ushort)9);
 
                                     WriteLinePos(bw, sdat.spt);
                                     WriteLinePos(bw, sdat.ept);
@@ -850,9 +854,9 @@ namespace PzlPaint
                         uint size = br.ReadUInt32();
                         if (size > fstream.Length - fstream.Position)
                             throw new Exception(PzlPaint.Properties.Resources.str_NotPzlFile);
+                        // The image reads its stream for as long as it lives, so the stream stays open.
                         MemoryStream mstr = new MemoryStream(br.ReadBytes((int)size));
                         Image img = Image.FromStream(mstr);
-                        mstr.Close();
                         pg.TraceImages.Add(new TraceImage(img, pt));
                     }
 
@@ -1451,7 +1455,7 @@ namespace PzlPaint
                         break;
                 }
             }
-            else if ((e.Modifiers & (Keys.Shift | Keys.Control)) != 0)
+            else if (e.Modifiers == (Keys.Shift | Keys.Control))
             {
                 switch (e.KeyCode)
                 {
@@ -1471,7 +1475,7 @@ namespace PzlPaint
                         break;
                 }
             }
-            else if ((e.Modifiers & (Keys.Control | Keys.Alt)) != 0)
+            else if (e.Modifiers == (Keys.Control | Keys.Alt))
             {
                 switch (e.KeyCode)
                 {
