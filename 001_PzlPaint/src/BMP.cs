@@ -451,8 +451,8 @@ namespace PzlPaint
         // 非高速化　かつ　微調整版
         public static void RotateBuffer(PixelInfo pi, double rt, out byte[] orgbuf, bool lineloose, out byte[] binbuf1, bool recnum, out byte[] binbuf2)
         {
-            int v = 0;
-            int w = 0;
+            int rowx = 0;
+            int rowy = 0;
             // rt is in radians. Trig values are 16.16 fixed point, with 0x10000 as 1.0. For rt = 0
             // this gives dx = 0x10000, dy = 0, ndx = 0 and ndy = 0x10000.
             int dx = (int)(System.Math.Cos(rt) * 0x10000);
@@ -474,8 +474,8 @@ namespace PzlPaint
             {
                 for (int x = 0; x < pi.width; ++x)
                 {
-                    int fx = v + x * dx - offx;
-                    int fy = w + x * dy - offy;
+                    int fx = rowx + x * dx - offx;
+                    int fy = rowy + x * dy - offy;
                     // a and b are the top 8 bits of the fractional position, 0..255, and serve as
                     // bilinear weights.
                     int a = (fx >> 8) & 0xff;
@@ -505,35 +505,35 @@ namespace PzlPaint
                             // from outside come out white.
                             if (fx2 < 0 || fx2 >= pi.width || fy2 < 0 || fy2 >= pi.height)
                             {
-                                for (int w5 = 0; w5 < pi.step; ++w5)
+                                for (int c = 0; c < pi.step; ++c)
                                 {
-                                    to[w5] += o[dy1 * 2 + dx1] * 255;
+                                    to[c] += o[dy1 * 2 + dx1] * 255;
                                 }
                             }
                             else
                             {
-                                for (int t1 = 0; t1 < pi.step; ++t1)
+                                for (int c = 0; c < pi.step; ++c)
                                 {
-                                    to[t1] += o[dy1 * 2 + dx1] * pi.buf[pi.offset + fy2 * pi.stride + fx2 * pi.step + t1];
+                                    to[c] += o[dy1 * 2 + dx1] * pi.buf[pi.offset + fy2 * pi.stride + fx2 * pi.step + c];
                                 }
                             }
                         }
                     }
                     byte u = 0xff;
-                    for (int size = 0; size < pi.step; ++size)
+                    for (int c = 0; c < pi.step; ++c)
                     {
                         // Because the weights add up to at most 255, dividing by 255 always gives
                         // a value that fits in a byte.
-                        byte vm = (byte)(to[size] / 255);
-                        orgbuf[y * pi.stride + x * pi.step + size] = vm;
+                        byte vm = (byte)(to[c] / 255);
+                        orgbuf[y * pi.stride + x * pi.step + c] = vm;
                         u = System.Math.Min(u, vm);
                         minvalue = System.Math.Min(minvalue, u);
                     }
                     // The mask rows are flipped vertically compared with orgbuf.
                     binbuf1[(pi.height - y - 1) * pi.width + x] = u;
                 }
-                v += ndx;
-                w += ndy;
+                rowx += ndx;
+                rowy += ndy;
             }
 
             // s is the percentage of the way from the darkest value to 255 at which binbuf1 is
@@ -549,21 +549,19 @@ namespace PzlPaint
                 binbuf2 = null;
             }
 
-            int w1;
-            int y1 = binbuf1.Length;
             // With minvalue 50 and s = 80, p1 = 205 * 80 / 100 + 50 = 214 and l = 205 * 40 / 100 +
             // 50 = 132. Both stay at or below 255.
             byte p1 = (byte)((0xff - minvalue) * s / 100 + minvalue);
             byte l = (byte)((0xff - minvalue) * 40 / 100 + minvalue);
-            for (w1 = 0; w1 < y1; ++w1)
+            for (int i = 0; i < binbuf1.Length; ++i)
             {
-                byte I = binbuf1[w1];
+                byte value = binbuf1[i];
                 // l is never above p1, so binbuf2 marks only a subset of the pixels marked in
                 // binbuf1.
-                binbuf1[w1] = (I < p1) ? (byte)0xff : (byte)0;
+                binbuf1[i] = (value < p1) ? (byte)0xff : (byte)0;
                 if (recnum)
                 {
-                    binbuf2[w1] = (I < l) ? (byte)0xff : (byte)0;
+                    binbuf2[i] = (value < l) ? (byte)0xff : (byte)0;
                 }
             }
         }

@@ -141,7 +141,7 @@ namespace PzlPaint
                 pctbox = new ScanPictureBox();
                 pnlPreview.Controls.Add(pctbox);
                 numHorz.Value = size.Width;
-                numVert.Value = (decimal)0.0;
+                numVert.Value = 0;
             }
         }
 

@@ -117,8 +117,8 @@ namespace PzlPaint
             int mmx = gw / 4;
             int mmy = gh / 4;
             int minx = -1, miny = -1, maxx = gw, maxy = gh;
-            int limyw = (int)(gw * 3 / 4);
-            int limxh = (int)(gh * 3 / 4);
+            int limyw = gw * 3 / 4;
+            int limxh = gh * 3 / 4;
 
             // The four passes scan the top, bottom, left and right quarters of the cell in from
             // its edge, looking for grid-line rows or columns. A row counts as a line when more
@@ -226,7 +226,7 @@ namespace PzlPaint
             int gthr = Math.Min(gw / 20, gh / 20);
             if (gthr == 0)
                 gthr = 1;
-            int gth_h = gh / 6, gth_v = (int)gh / 2;
+            int gth_h = gh / 6, gth_v = gh / 2;
             byte[] buf = new byte[ttt.Length];
 
             for (int yy = 0; yy < gh; yy++)

@@ -61,10 +61,7 @@ namespace PzlPaint
         {
             get
             {
-                Rectangle rc = scanrect;
-                rc = RotateRect(rc, rotate);
-
-                return rc;
+                return RotateRect(scanrect, rotate);
             }
         }
 
@@ -80,9 +77,7 @@ namespace PzlPaint
             Point[] pos = new Point[4] {new Point(rc.Left,rc.Top), 
                 new Point(rc.Right, rc.Top), new Point(rc.Right, rc.Bottom), 
                 new Point(rc.Left, rc.Bottom) };
-            // rpos shares the same array as pos, so each corner is overwritten after it is read,
-            // and is not read again.
-            Point[] rpos = pos;
+            // Each corner is overwritten in place after it is read, and is not read again.
 
             // Counter-rotates the corners by the stored angle, then adds the image size back so
             // the corners land at non-negative coordinates again.
@@ -104,17 +99,17 @@ namespace PzlPaint
                 else if (ra == 270)
                     x0 += Image.Height;
 
-                rpos[i] = new Point((int)Math.Round(x0), (int)Math.Round(y0));
+                pos[i] = new Point((int)Math.Round(x0), (int)Math.Round(y0));
             }
 
             // After rotation the corners sit in a different order; each branch picks the pair that
             // ends up top-left and bottom-right. For 90 this is the old top-right and bottom-left.
             if (ra == 90)
-                return Rectangle.FromLTRB(rpos[1].X, rpos[1].Y, rpos[3].X, rpos[3].Y);
+                return Rectangle.FromLTRB(pos[1].X, pos[1].Y, pos[3].X, pos[3].Y);
             else if (ra == 180)
-                return Rectangle.FromLTRB(rpos[2].X, rpos[2].Y, rpos[0].X, rpos[0].Y);
+                return Rectangle.FromLTRB(pos[2].X, pos[2].Y, pos[0].X, pos[0].Y);
 
-            return Rectangle.FromLTRB(rpos[3].X, rpos[3].Y, rpos[1].X, rpos[1].Y);
+            return Rectangle.FromLTRB(pos[3].X, pos[3].Y, pos[1].X, pos[1].Y);
         }
 
         /// <summary>
@@ -395,8 +390,8 @@ namespace PzlPaint
                         Inflate(0, dh, 0, 0);
                         break;
                     default:
-                        Panel ppp = Parent as Panel;
-                        if (ppp != null)
+                        Panel panel = Parent as Panel;
+                        if (panel != null)
                         {
                             // Panning uses the offset from the press point spos.
                             // AutoScrollPosition reads back as negative values, so it is negated
@@ -404,7 +399,7 @@ namespace PzlPaint
                             int left = spos.X - e.X;
                             int top = spos.Y - e.Y;
 
-                            ppp.AutoScrollPosition = new Point(-ppp.AutoScrollPosition.X + left, -ppp.AutoScrollPosition.Y + top);
+                            panel.AutoScrollPosition = new Point(-panel.AutoScrollPosition.X + left, -panel.AutoScrollPosition.Y + top);
                         }
                         break;
                 }

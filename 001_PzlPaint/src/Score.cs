@@ -41,8 +41,7 @@ namespace PzlPaint
         {
             get
             {
-                T n;
-                n = default(T);
+                T n = default(T);
                 int m = 0;
                 foreach (KeyValuePair<T, int> kv in hash)
                 {
