@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using System.Windows.Forms;
 using System.Drawing;
 namespace PzlPaint {
@@ -11,23 +10,7 @@ namespace PzlPaint {
         PuzzleGrid pg;
         bool numchangelock;
         public delegate void ValueChangedHandler(Size size, SizeF gridsize, Padding margin);
-        ValueChangedHandler af;
-        public event ValueChangedHandler ValueChanged {
-            add { ValueChangedHandler nf,cf,of = af;
-            do {
-                cf = of;
-                nf = (ValueChangedHandler)Delegate.Combine(cf, value);
-                // Retries until no other thread has swapped the delegate in between, so concurrent
-                // subscriptions are not lost.
-                of = Interlocked.CompareExchange(ref af, nf, cf);
-            } while(of != cf); }
-            remove { ValueChangedHandler nf,cf,of = af;
-            do {
-                cf = of;
-                nf = (ValueChangedHandler)Delegate.Remove(cf, value);
-                of = Interlocked.CompareExchange(ref af, nf, cf);
-            } while(of != cf); }
-        }
+        public event ValueChangedHandler ValueChanged;
 
         /// <summary>
         /// Initialize this instance of <see cref="GridForm"/>.
@@ -53,10 +36,10 @@ namespace PzlPaint {
             numHorz.Value = numHorzM.Value = w; numVert.Value = numVertM.Value = h;
             numWidth.Value = (decimal)pg.GridSize.Width;
             numHeight.Value = (decimal)pg.GridSize.Height;
-            numLeft.Value = (decimal)pg.Margin.Left;
-            numTop.Value = (decimal)pg.Margin.Top;
-            numBottom.Value = (decimal)pg.Margin.Bottom;
-            numRight.Value = (decimal)pg.Margin.Right;
+            numLeft.Value = pg.Margin.Left;
+            numTop.Value = pg.Margin.Top;
+            numBottom.Value = pg.Margin.Bottom;
+            numRight.Value = pg.Margin.Right;
             numchangelock = false;
         }
         float JustifyNumber(float v) {
@@ -84,8 +67,8 @@ namespace PzlPaint {
                     numVert.Value = numVertM.Value;
                 }
             }
-            if (af != null)
-                af(new Size((int)numHorz.Value, (int)numVert.Value), new SizeF((float)numWidth.Value, (float)numHeight.Value), new Padding((int)numLeft.Value, (int)numTop.Value, (int)numRight.Value, (int)numBottom.Value));
+            if (ValueChanged != null)
+                ValueChanged(new Size((int)numHorz.Value, (int)numVert.Value), new SizeF((float)numWidth.Value, (float)numHeight.Value), new Padding((int)numLeft.Value, (int)numTop.Value, (int)numRight.Value, (int)numBottom.Value));
         }
 
         protected override void Dispose(bool disposing) {
