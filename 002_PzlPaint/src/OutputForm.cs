@@ -572,14 +572,14 @@ namespace PzlPaint
 			bmi.biClrImportant = 0;
 			bmi.biClrUsed = 0;
 			bmi.biCompression = 0;
-			bmi.biHeight = ( int )allh;
-			bmi.biWidth = ( int )allw;
+			bmi.biHeight = allh;
+			bmi.biWidth = allw;
 			bmi.biPlanes = 1;
 			bmi.biSizeImage = ( uint )( linebytes * allh );
 			// 96 dpi / 0.0254 m per inch ≈ 3779.5, rounded to 3780 pixels per metre.
 			bmi.biXPelsPerMeter = bmi.biYPelsPerMeter = 3780; // 3780 = 96dpi
 
-			bmi.biSize = 40;
+			bmi.biSize = BitmapEx.BitmapInfoHeaderSize;
 
 			BITMAPFILEHEADER bmf = new BITMAPFILEHEADER();
 			// 54 = 14-byte file header + 40-byte info header (biSize). This only holds if
@@ -1277,40 +1277,40 @@ namespace PzlPaint
 				if (!d.without_line[(int)g_.leftlinecolor]) {
 					// Cell lines scale with the cell, not with thick; for example, a 30 px cell
 					// gives 2 px lines.
-					using(Pen p = new Pen(GridTool.FromPencilColor(g_.leftlinecolor),rc.Width / 15.0f)) {
+					using(Pen p = new Pen(GridTool.FromPencilColor(g_.leftlinecolor),rc.Width / GridTool.LINERATE)) {
 						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
 						g.DrawLine(p,rc.Left,rc.Top,rc.Left,rc.Bottom);
 					}
 				}
 				if (!d.without_line[(int)g_.toplinecolor]) {
-					using(Pen p = new Pen(GridTool.FromPencilColor(g_.toplinecolor),rc.Height / 15.0f)) {
+					using(Pen p = new Pen(GridTool.FromPencilColor(g_.toplinecolor),rc.Height / GridTool.LINERATE)) {
 						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
 						g.DrawLine(p,rc.Left,rc.Top,rc.Right,rc.Top);
 					}
 				}
 				if (!d.without_line[(int)g_.ctoplinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.ctoplinecolor), rc.Width / 15.0f)) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.ctoplinecolor), rc.Width / GridTool.LINERATE)) {
 						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
 						float midx = rc.Left + rc.Width / 2.0f;
 						g.DrawLine(p, midx, rc.Top, midx, rc.Top + rc.Height / 2.0f);
 					}
 				}
 				if (!d.without_line[(int)g_.cbottomlinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cbottomlinecolor), rc.Width / 15.0f)) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cbottomlinecolor), rc.Width / GridTool.LINERATE)) {
 						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
 						float midx = rc.Left + rc.Width / 2.0f;
 						g.DrawLine(p, midx, rc.Top + rc.Height / 2.0f, midx, rc.Bottom);
 					}
 				}
 				if (!d.without_line[(int)g_.cleftlinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cleftlinecolor), rc.Height / 15.0f)) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.cleftlinecolor), rc.Height / GridTool.LINERATE)) {
 						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
 						float midy = rc.Top + rc.Height / 2.0f;
 						g.DrawLine(p, rc.Left, midy, rc.Left + rc.Width / 2.0f, midy);
 					}
 				}
 				if (!d.without_line[(int)g_.crightlinecolor]) {
-					using (Pen p = new Pen(GridTool.FromPencilColor(g_.crightlinecolor), rc.Height / 15.0f)) {
+					using (Pen p = new Pen(GridTool.FromPencilColor(g_.crightlinecolor), rc.Height / GridTool.LINERATE)) {
 						p.StartCap = p.EndCap = System.Drawing.Drawing2D.LineCap.Square;
 						float midy = rc.Top + rc.Height / 2.0f;
 						g.DrawLine(p, rc.Left + rc.Width / 2.0f, midy, rc.Right, midy);

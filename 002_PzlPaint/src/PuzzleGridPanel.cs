@@ -509,7 +509,7 @@ namespace PzlPaint
             if (sgd.leftlinecolor != PencilColor.Transparent)
             {
                 // 左辺
-                using (Pen pen = new Pen(GridTool.FromPencilColor(sgd.leftlinecolor), gpd.gsw / 15f))
+                using (Pen pen = new Pen(GridTool.FromPencilColor(sgd.leftlinecolor), gpd.gsw / GridTool.LINERATE))
                 {
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     g.DrawLine(pen, rect.Left, rect.Top, rect.Left, rect.Bottom);
@@ -519,7 +519,7 @@ namespace PzlPaint
             {
                 // 上辺
                 using (Pen pen = new Pen(
-                    GridTool.FromPencilColor(sgd.toplinecolor), gpd.gsh / 15f))
+                    GridTool.FromPencilColor(sgd.toplinecolor), gpd.gsh / GridTool.LINERATE))
                 {
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     g.DrawLine(pen, rect.Left, rect.Top, rect.Right, rect.Top);
@@ -531,7 +531,7 @@ namespace PzlPaint
             {
                 // 上辺（クロス）
                 using (Pen pen = new Pen(
-                    GridTool.FromPencilColor(sgd.ctoplinecolor), gpd.gsh / 15f))
+                    GridTool.FromPencilColor(sgd.ctoplinecolor), gpd.gsh / GridTool.LINERATE))
                 {
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     float ox = rect.Left + rect.Width / 2f;
@@ -542,7 +542,7 @@ namespace PzlPaint
             {
                 // 下辺（クロス）
                 using (Pen pen = new Pen(
-                    GridTool.FromPencilColor(sgd.cbottomlinecolor), gpd.gsh / 15f))
+                    GridTool.FromPencilColor(sgd.cbottomlinecolor), gpd.gsh / GridTool.LINERATE))
                 {
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     float ox = rect.Left + rect.Width / 2f;
@@ -553,7 +553,7 @@ namespace PzlPaint
             {
                 // 左辺（クロス）
                 using (Pen pen = new Pen(
-                    GridTool.FromPencilColor(sgd.cleftlinecolor), gpd.gsw / 15f))
+                    GridTool.FromPencilColor(sgd.cleftlinecolor), gpd.gsw / GridTool.LINERATE))
                 {
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     float oy = rect.Top + rect.Height / 2f;
@@ -564,7 +564,7 @@ namespace PzlPaint
             {
                 // 右辺（クロス）
                 using (Pen pen = new Pen(
-                    GridTool.FromPencilColor(sgd.crightlinecolor), gpd.gsw / 15f))
+                    GridTool.FromPencilColor(sgd.crightlinecolor), gpd.gsw / GridTool.LINERATE))
                 {
                     pen.StartCap = pen.EndCap = LineCap.Round;
                     float oy = rect.Top + rect.Height / 2f;
