@@ -273,7 +273,7 @@ namespace PzlPaint
                 ma.Translate(-rc.Width / 2.0f,-rc.Height / 2.0f,MatrixOrder.Append);
                 if (cflrate > 1.0f)
                     ma.Scale(cflrate, 1.0f, MatrixOrder.Append);
-                if ((int)rotate != 0)
+                if (rotate != CharRotate.R0)
                     ma.Rotate((int)rotate * 90.0f,MatrixOrder.Append);
                 ma.Translate(rc.Width / 2.0f + rc.X, rc.Height / 2.0f + rc.Y + 1.0f, MatrixOrder.Append);
                 g.Transform = ma;

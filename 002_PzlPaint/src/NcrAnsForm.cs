@@ -18,7 +18,7 @@ namespace PzlPaint {
 				if (item is FillCharGridData) {
 					FillCharGridData gri = (FillCharGridData)item;
 					// A repeated number keeps the letter of the later item.
-					this.filldata[(int)gri.number] = gri.c;
+					this.filldata[gri.number] = gri.c;
 				}
 			}
 		}
