@@ -16,7 +16,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 #pragma warning disable CA1416 // Validate platform compatibility
-#pragma warning disable CA1416
 
 namespace PzlPaint
 {
@@ -50,8 +49,7 @@ namespace PzlPaint
         {
             get
             {
-                string ret = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + "RENVIZA Software" + Path.DirectorySeparatorChar + "PzlPaint2.dat";
-                return ret;
+                return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + "RENVIZA Software" + Path.DirectorySeparatorChar + "PzlPaint2.dat";
             }
         }
         public string FilePath
@@ -91,9 +89,8 @@ namespace PzlPaint
 
             pg = new PuzzleGrid();
 
-            foreach (float fz in MainForm.ZoomRate)
+            foreach (float z in MainForm.ZoomRate)
             {
-                float z = (float)fz;
                 tcZoomRate.Items.Add(string.Format("{0:g}%", 100f * z));
             }
             tcZoomRate.SelectedIndex = 4;
@@ -352,15 +349,15 @@ namespace PzlPaint
                 bw.WriteLine(GetWinStateAsText("GridForm", gridform));
 
                 int ch;
-                for (int type = 0; type < 2; type++)
+                for (int page = 0; page < PaletteForm.cpage_count; page++)
                 {
-                    for (int deg = 0; deg < 16; deg++)
+                    for (int x = 0; x < PaletteForm.chars_x; x++)
                     {
-                        for (int dig = 0; dig < 5; dig++)
+                        for (int y = 0; y < PaletteForm.chars_y; y++)
                         {
-                            ch = pltform.GetCustomChar(type, deg, dig);
+                            ch = pltform.GetCustomChar(page, x, y);
                             if (ch > 0)
-                                bw.WriteLine(string.Format("CustomChar : {0},{1},{2},{3:X}", type, deg, dig, ch));
+                                bw.WriteLine(string.Format("CustomChar : {0},{1},{2},{3:X}", page, x, y, ch));
                         }
                     }
                 }
@@ -452,7 +449,7 @@ namespace PzlPaint
             switch (m.Msg)
             {
                 case 0x001C:            // WM_ACTIVATEAPP
-                    m.Msg = unchecked((int)0x0086);     // WM_NCACTIVATE
+                    m.Msg = 0x0086;     // WM_NCACTIVATE
                     break;
 
                 case 0x0086:            // WM_NCACTIVATE
@@ -562,9 +559,9 @@ namespace PzlPaint
             string filename = (string)pform.Tag;
             pform.Tag = false;  // a cancelled save returns before the result is set below
 
-            bool bundocheck = true;
-            bool blosave = false;
-            while (bundocheck)
+            bool retry = true;
+            bool saved = false;
+            while (retry)
             {
                 FileStream fstream = null;
                 try
@@ -633,7 +630,7 @@ namespace PzlPaint
                     int allcnt = 0;
                     foreach (var f in this.MdiChildren)
                         if (f is PuzzleForm)
-                            allcnt += ((PuzzleForm)f).GetListData().Count; ;
+                            allcnt += ((PuzzleForm)f).GetListData().Count;
 
                     bw.Write(allcnt);
 
@@ -728,17 +725,17 @@ namespace PzlPaint
 
                     bw.Write((byte)(dictform.NumcroMode ? 1 : 0));
 
-                    blosave = true;
-                    bundocheck = false;
+                    saved = true;
+                    retry = false;
                 }
                 catch (ThreadAbortException)
                 {
                     // スレッドが中止された（保存をキャンセルした）
-                    bundocheck = false;
+                    retry = false;
                 }
                 catch (Exception ex)
                 {
-                    bundocheck = !(bool)this.Invoke(new ShowErrorMessageHandler(ShowErrorMessage), filename + Environment.NewLine + ex.Message);
+                    retry = !(bool)this.Invoke(new ShowErrorMessageHandler(ShowErrorMessage), filename + Environment.NewLine + ex.Message);
                 }
                 finally
                 {
@@ -746,7 +743,7 @@ namespace PzlPaint
                         fstream.Close();
                 }
             }
-            pform.Tag = blosave;
+            pform.Tag = saved;
         }
 
         float FixIntToFloat(ushort n)
@@ -817,8 +814,8 @@ namespace PzlPaint
             string filename = (string)pform.Tag;
 
             PzlFileSetting pzls = new PzlFileSetting();
-            bool bundocheck = true;
-            while (bundocheck)
+            bool retry = true;
+            while (retry)
             {
                 FileStream fstream = null;
                 try
@@ -970,11 +967,11 @@ namespace PzlPaint
 
                         pzls.numcromode = br.ReadByte() == 1;
                     }
-                    bundocheck = false;
+                    retry = false;
                 }
                 catch (Exception ex)
                 {
-                    bundocheck = !(bool)this.Invoke(new ShowErrorMessageHandler(ShowErrorMessage), filename + Environment.NewLine + ex.Message);
+                    retry = !(bool)this.Invoke(new ShowErrorMessageHandler(ShowErrorMessage), filename + Environment.NewLine + ex.Message);
                     pzls = null;
                 }
                 finally
@@ -1352,7 +1349,7 @@ namespace PzlPaint
                 default:
                     crotate = CharRotate.R0;
                     break;
-            };
+            }
         }
 
         private void OnZoomRateChanged(object sender, EventArgs e)
@@ -1674,7 +1671,7 @@ namespace PzlPaint
                 case NumberType.Chess: t = toolNumChess; break;
                 case NumberType.Arrow: t = toolNumArrow; break;
                 default: t = toolNumNormal; break;
-            };
+            }
             var items = new ToolStripMenuItem[] { toolNumNormal, toolNumHide, toolNumCross, toolNumNumcro, toolNumKakkuro, toolNumKenken, toolNumShogi, toolNumChess, toolNumArrow };
             t.Checked = true;
             tsNumType.Image = t.Image;

@@ -63,7 +63,7 @@ namespace PzlPaint {
 		}
 
 		bool nummode;
-		bool num1;
+		bool firstbox;
 
 		public bool IsNumMode { get { return this.nummode; } }
 
@@ -76,10 +76,10 @@ namespace PzlPaint {
 			if (key == Keys.Divide || key == Keys.Multiply) {
 				this.nummode = true;
 				if (key == Keys.Divide) {
-					this.num1 = true;
+					this.firstbox = true;
 					this.num1st.Value = 0;
 				} else if (key == Keys.Multiply) {
-					this.num1 = false;
+					this.firstbox = false;
 					this.num2nd.Value = 0;
 				}
 			} else if (this.nummode) {
@@ -88,9 +88,9 @@ namespace PzlPaint {
 					key = key - (int)Keys.NumPad0 + (int)Keys.D0;
 				}
 				if ((int)key >= (int)Keys.D0 && (int)key <= (int)Keys.D9) {
-					NumericUpDown cum = this.num1 ? this.num1st : this.num2nd;
-					int n = ((int)cum.Value) * 10 + ((int)key - (int) Keys.D0);
-					if (n <= cum.Maximum) cum.Value = n;
+					NumericUpDown target = this.firstbox ? this.num1st : this.num2nd;
+					int n = ((int)target.Value) * 10 + ((int)key - (int) Keys.D0);
+					if (n <= target.Maximum) target.Value = n;
 				} else {
 					this.nummode = false;
 				}

@@ -213,7 +213,6 @@ namespace PzlPaint
             }
             set
             {
-                char c = value;
                 // On a custom page the value is stored into the selected cell without searching
                 // the fixed pages.
                 if (tabChar.SelectedTab == tabCustom1 || tabChar.SelectedTab == tabCustom2)
@@ -222,11 +221,11 @@ namespace PzlPaint
                     if (selpos.Y < 0) return;
                     if (tabChar.SelectedTab == tabCustom2)
                     {
-                        customchars[1][selpos.X, selpos.Y] = c;
+                        customchars[1][selpos.X, selpos.Y] = value;
                     }
                     else
                     {
-                        customchars[0][selpos.X, selpos.Y] = c;
+                        customchars[0][selpos.X, selpos.Y] = value;
                     }
                     tabChar.SelectedTab.Invalidate();
                     return;
@@ -235,23 +234,23 @@ namespace PzlPaint
                 // holding the character is selected. Index 37 gives X = 37 % 16 = 5 and Y = 37 /
                 // 16 = 2. A character found on no page beeps and leaves the tab and selection
                 // unchanged.
-                int page = -1;
-                if ((page = kana.IndexOf(c)) != -1)
+                int index = -1;
+                if ((index = kana.IndexOf(value)) != -1)
                 {
                     tabChar.SelectedTab = tabKana;
                 }
-                else if ((page = alpha.IndexOf(c)) != -1)
+                else if ((index = alpha.IndexOf(value)) != -1)
                 {
                     tabChar.SelectedTab = tabAlphabet;
                 }
-                else if ((page = symbol.IndexOf(c)) != -1)
+                else if ((index = symbol.IndexOf(value)) != -1)
                 {
                     tabChar.SelectedTab = tabSymbol;
                 }
-                if (page != -1)
+                if (index != -1)
                 {
-                    selpos.X = page % chars_x;
-                    selpos.Y = page / chars_x;
+                    selpos.X = index % chars_x;
+                    selpos.Y = index / chars_x;
                     tabChar.SelectedTab.Invalidate();
                     return;
                 }
@@ -334,12 +333,10 @@ namespace PzlPaint
             int h, x0;
             GetGridSize(out w, out s, out n, out h, out x0, out y0);
 
-            // sfy refers to the same StringFormat object as sfx, so sfx carries both alignments
-            // and every label drawn with it is centred both ways.
+            // Every label drawn with sfx is centred both ways.
             StringFormat sfx = StringFormat.GenericDefault;
-            StringFormat sfy = sfx;
             sfx.Alignment = StringAlignment.Center;
-            sfy.LineAlignment = StringAlignment.Center;
+            sfx.LineAlignment = StringAlignment.Center;
 
             Font fstr = new Font(FontFamily.GenericSansSerif, s / 2);
 

@@ -136,7 +136,7 @@ namespace PzlPaint
                 int mx, my;
                 // When the height shrinks, cells in the bottom margin move up by the change in
                 // height, so they stay just below the main grid.
-                int heistodel = size.Height - s.Height;
+                int heightdiff = size.Height - s.Height;
                 for (int j = 0; j < size.Height + margin.Vertical; ++j)
                 {
                     if (j < margin.Top)
@@ -145,7 +145,7 @@ namespace PzlPaint
                     }
                     else if (j >= size.Height + margin.Top)
                     {
-                        my = j - (margin.Top - m.Top) - heistodel;
+                        my = j - (margin.Top - m.Top) - heightdiff;
                     }
                     else
                     {
