@@ -182,8 +182,6 @@ namespace PzlPaint
 			}
 
 			bool append = false;
-			Size size = pg.AllSize;
-			int width = size.Width;
 			if (gd is StampGridData)
 			{
 				StampGridData g = (StampGridData)gd;
