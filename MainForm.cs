@@ -316,6 +316,7 @@ namespace PzlPaint
             {
                 if (f != null)
                     f.Close();
+                f = this.ActiveMdiChild;
             }
 
             mditab.UpdateButtonState(f);

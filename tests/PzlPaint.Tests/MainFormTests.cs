@@ -50,6 +50,33 @@ namespace PzlPaint.Tests
         }
 
         [Fact]
+        public void ClosingAMaximisedWindowFromTheTabStripLeavesItFollowingTheNextOne()
+        {
+            MainForm main = Program.Start();
+            try
+            {
+                Program.Call(main, "OnClickAddWindow", main, EventArgs.Empty);
+                Program.WaitIdle(main);
+                foreach (Form f in main.MdiChildren)
+                    f.WindowState = FormWindowState.Maximized;
+                Program.WaitIdle(main);
+
+                Program.Call(main, "OnMdiButtonClick", CaptionButton.Close);
+                Program.WaitIdle(main);
+                Assert.Single(main.MdiChildren);
+                var buttons = Program.Field<MdiButtonPanel>(Program.Field<MdiTabControl>(main, "mditab"), "mdipanel");
+                Assert.False(Program.Field<MdiButton>(buttons, "clsbtn").Enabled);
+
+                Program.Call(main, "OnMdiButtonClick", CaptionButton.Restore);
+                Assert.Equal(FormWindowState.Normal, main.MdiChildren[0].WindowState);
+            }
+            finally
+            {
+                main.Dispose();
+            }
+        }
+
+        [Fact]
         public void AnExceptionOnTheUIThreadIsShown()
         {
             bool shown = false;
