@@ -849,10 +849,6 @@ namespace PzlPaint
 			for (int i = count - 1; i >= 0; i--)
 			{
 				int index = lstHistory.SelectedIndices[i];
-				if (historypos == index && index > 0)
-				{
-					historypos++;
-				}
 				if (index > 0) lstHistory.Items.RemoveAt(index);
 				if (index > 0 && index < historypos) historypos--;
 			}
